@@ -9,7 +9,6 @@ using System.Windows.Shapes;
 using Microsoft.Win32;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.UserModel;
-using NPOI.SS.UserModel;
 
 namespace FT8101Debugger
 {

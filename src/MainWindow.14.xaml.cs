@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Markup;
 using System.Text.RegularExpressions;
-using SynoLorDebugger;
 
 namespace FT8101Debugger
 {

@@ -6,7 +6,6 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 using System.Xml.XPath;
 using NPOI.HSSF.Util;
-using NPOI.SS.UserModel;
 using NPOI.HSSF.UserModel;
 
 namespace FT8101Debugger

@@ -138,10 +138,10 @@ namespace FT8101Debugger
             m_byFaultStatus = 0;
             m_byFaultStatus2 = 0;
             textBox_FaultStatus.Text = m_byFaultStatus.ToString();
-            GetFaultStringByIndex(errFaultDescStr, (int)m_byFaultStatus);
+            GetFaultStringByIndex(errFaultDescStr, m_byFaultStatus);
             m_byFaultStatus2 = 0;
             textBox_FaultStatus2.Text = m_byFaultStatus2.ToString();
-            GetFaultStringByIndex2(errFaultDescStr, (int)m_byFaultStatus2);
+            GetFaultStringByIndex2(errFaultDescStr, m_byFaultStatus2);
 
             //Turn off Read-thread
             const byte WriteOpt = 1;

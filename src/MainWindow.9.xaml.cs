@@ -13,7 +13,6 @@ using NPOI;
 using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.Util;
-using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using System.Windows.Shapes;
 

@@ -208,9 +208,90 @@ namespace FT8101Debugger
 
         private CSVHelper g_csvHelper;
 
-        ParamStructureDef js = null;
-        FileScriptParser jt = null;
-        C_DlgItemSetting45 ju = null;
+        public ParamStructureDef m_sMotorParamCfg = new ParamStructureDef();
+        FileScriptParser commonConfigSetting = new FileScriptParser();
+        C_DlgItemSetting45 m_clsDlgItemSet45 = new C_DlgItemSetting45();
+        ParamClassDef m_paramClass = new ParamClassDef();
+
+        // sensor mode (-1 none, 0 full, 1 sensor, 2 sensorless) and circuit type chosen at start-up
+        private short m_i16SensorMode = -1;
+        private byte m_byCircuitType = 0;
+        private bool m_bReload = false;
+        private bool m_isInitialized = false;
+        private bool m_isWindowClosing = false;
+        private byte m_byPreCtrlMode = 0;
+        private byte m_byPreRpdAlignSel = 0;
+        private byte m_byPowerSel = 0;
+        private byte m_byTabIndex = 0;
+        private System.Collections.Generic.List<float> m_fTableCurveXList = new System.Collections.Generic.List<float>();
+        private System.Collections.Generic.List<float> m_fTableCurveYList = new System.Collections.Generic.List<float>();
+        private System.Windows.Media.PointCollection m_hallLaCurveDataSource = null;
+        // pixel bounds of the control-mode curve in gridCLCurve
+        private float flXMax = 435f;
+        private float flYMax = 20f;
+        private static readonly System.Windows.Media.Brush CTRL_EN_COLOR = System.Windows.Media.Brushes.Black;
+        private static readonly System.Windows.Media.Brush CTRL_DIS_COLOR = System.Windows.Media.Brushes.Gray;
+
+        // device
+        private DllDebuggerAPI.PFN_GPL32DownloaderCallback pfnStatusCallback = new DllDebuggerAPI.PFN_GPL32DownloaderCallback(DllDebuggerAPI._DeviceStatusCallback);
+        private System.Collections.Generic.List<string> arrDeviceSN = new System.Collections.Generic.List<string>();
+        private System.Collections.Generic.List<string> arrPulloutDeviceSN = new System.Collections.Generic.List<string>();
+        private System.Collections.Generic.List<DllDebuggerAPI.S_DevMapInfo> arrPortMapInfo = new System.Collections.Generic.List<DllDebuggerAPI.S_DevMapInfo>();
+        private System.Collections.Generic.List<CDevListItemData> m_DevList = new System.Collections.Generic.List<CDevListItemData>();
+        private int i32Flag = 0;
+        private bool m_bFindDev = false;
+        private bool isConnented = false;
+        private byte m_byCommunicationStatus = 0;
+        private byte m_bySlaveId = 0;
+        private ushort m_wMotorFlag = 0;
+        private byte m_byDebugFlag = 0;
+        private int i32Test = 0;
+        private DllDebuggerAPI.S_PreReg sPreReg = new DllDebuggerAPI.S_PreReg { adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM], adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM] };
+        private DllDebuggerAPI.S_PreReg sPreCcfgReg = new DllDebuggerAPI.S_PreReg { adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM], adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM] };
+        private DllDebuggerAPI.S_PreReg sPreRReg = new DllDebuggerAPI.S_PreReg { adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM], adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM] };
+        private const int MB_OK = 0;
+
+        // status readout
+        private byte m_byMotorStatus, m_byFaultStatus, m_byFaultStatus2, m_byFaultCnt, m_byPreFaultCode, m_byOldFaultVal;
+        private ushort m_wRunningSpeed, m_wTheta, m_wOmega, m_wUDCVal, m_wWOUTVal, m_wUQVal, m_wUDVal,
+            m_wIA_MaxVal, m_wIB_MaxVal, m_wIC_MaxVal, m_wIA_ARefVal, m_wIB_ARefVal, m_wIC_ARefVal, m_wEmfVal,
+            m_wPwmReal, m_wIQFDBVal, m_wTimArrVal, m_wTrip, m_wPower, m_wHallOmega, m_wRsv, m_wIPDPositionVal, m_wSpdCtrl;
+
+        // efuse and code file
+        private byte[] m_byEfuseArr = new byte[DllDebuggerAPI.MAX_VALUE];
+        private byte[] m_byREfuseArr = new byte[DllDebuggerAPI.MAX_VALUE];
+        private byte[] m_byWEfuseBitArr = new byte[DllDebuggerAPI.MAX_EFUSE_NUM];
+        private byte[] m_byREfuseBitArr = new byte[DllDebuggerAPI.MAX_EFUSE_NUM];
+        private byte[] m_byAdminREfuseBitArr = new byte[DllDebuggerAPI.MAX_EFUSE_NUM];
+        private ushort m_wDownloadFlag = 0;
+        private uint m_dwPassCnt = 0, m_dwFailCnt = 0, m_dwTotalCnt = 0;
+
+        // on/off test; the flags are polled by timeThread
+        private volatile bool m_bFinishedTest, m_bCanceled, m_bStartFlag, m_bStopFlag;
+        private bool m_bIsFaultStop = false;
+        private ParamStructureDef.S_OnOffTestRecordCfg m_OnOffTestRecordS;
+        private System.Collections.Generic.List<ParamStructureDef.S_OnOffTestRecordCfg> m_OnOffTestTotalList = new System.Collections.Generic.List<ParamStructureDef.S_OnOffTestRecordCfg>();
+        private ushort m_wFailRealCnt = 0;
+        private byte m_byStartTimeDelay = 0;
+
+        enum E_RES_TYPE { eRES_OK = 0, eRES_DEBUGGING, eRES_CREATE_TASK_FAIL }
+        enum E_YES_NO : byte { eNO = 0, eYES = 1 }
+        enum E_CMD_OP_STATE { FT8215_CMD_SUCCESS = 0, FT8215_CMD_FAIL }
+        // link status read by pass-through command 3: 1 is a link that did not answer
+        enum E_COMM_ST : byte { IIC_COMM_OK = 0, IIC_SCL_L_SDA_H_TIME_OUT = 1 }
+        enum LBCOMM_ERR_CODE : byte { LB_COMM_SUCCESS = 1 }
+        enum M_ERR_CODE { M_SUCCESS = 0 }
+        enum eTX_ERR_CODE { TX_SUCCESS = 0, TX_PARAM_ERR }
+        enum ADC_REF_VOLTAGE_SEL : byte { ADCREF_45V = 0, ADCREF_50V, ADCREF_30V, ADCREF_40V }
+        enum EN_CSA_AMP_VM_1_2V7_MAX_COEF : byte { FANDAZHI2 = 0, FANDAZHI4, FANDAZHI6, FANDAZHI8 }
+        enum PWM_FREQ2IDX : ushort { LOCK_FREQ10 = 0, LOCK_FREQ16, LOCK_FREQ20, LOCK_FREQ25, LOCK_FREQ32, LOCK_FREQ40, LOCK_FREQ50, LOCK_FREQ64, LOCK_FREQ80, LOCK_FREQ100, LOCK_FREQ128, LOCK_FREQ160, LOCK_FREQ200, LOCK_FREQ256, LOCK_FREQ320, LOCK_FREQ400, LOCK_FREQ2IDX_DEF = LOCK_FREQ10 }
+        // speed control mode 2 (register-set speed) is the one the program can stop itself
+        enum SPD_CTRL_MD : byte { HALLA = SpdCtrlM_I2C, Hall_FG = SpdCtrlM_I2C }
+        enum BUTTON_CLKS : byte { CLOCK_1HZ = 1 }
+        enum BUTTON_MAX_GROUPS : byte { MAXGROUP_DEF = 2 }
+        enum E_FWDATA_OFFSET { E_FW_I2C_SLAVE_ADDR = 38, E_FW_I2C_SLAVE_ID = 39 }
+        enum E_FW_INFO_TAB_OFFSET : uint { E_FW_I2CADDR = 0x88 }
+        static class FIXED_TYPE { public const byte WRITE_FIXED = 0; }
 
 
         public ushort m_wTgtSrcVal = 0;
@@ -221,18 +302,6 @@ namespace FT8101Debugger
         private string m_strFilePath = "";
 
         private string m_strFailRemark = "";
-
-        /// <summary>
-        /// Underlying type is byte, and members take 0, 1, 2 in declaration order. Inserting a
-        /// member shifts the values of those after it.
-        /// </summary>
-        enum E_BtnOptType : byte
-        {
-            E_BTN_OPT_INTERACTIVE_TEST,
-            E_BTN_OPT_ONOFFTEST,
-            // 实时读数定时器
-            E_BTN_OPT_TIMER0
-        }
 
         private E_BtnOptType m_eBtnOptType;
         /// <summary>

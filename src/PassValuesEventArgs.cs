@@ -1,6 +1,6 @@
 using System;
 
-using ParamStructureDef;
+using static FT8101Debugger.ParamStructureDef;
 
 namespace FT8101Debugger
 {
