@@ -179,8 +179,8 @@ namespace FT8101Debugger
 
         /// <summary>
         /// InitializeComponent runs first because it creates the whole layout and fills
-        /// `tabControl1`. `g_csvHelper` is only assigned afterwards, so nothing reached from the
-        /// layout code may use it.
+        /// `tabControl1`. `timeThread` is created here and started by the first on/off test.
+        /// `g_csvHelper` stays null until RecordOnOffError2CSV creates it with the CSV file name.
         /// </summary>
         public MainWindow()
         {
@@ -188,7 +188,7 @@ namespace FT8101Debugger
 
             InitializeComponent();
 
-            g_csvHelper = new CSVHelper();
+            timeThread = new System.Threading.Thread(DispatcherThread) { IsBackground = true };
         }
 
         /// <summary>
