@@ -207,6 +207,27 @@ namespace FT8101Debugger
             return iRtnVal;
 
         }
+        /// <summary>
+        /// The connected target must be the chip the settings name: the chip ID btn_ReadID_Click
+        /// read from it must equal the configured ID (UID1). Otherwise it says so and returns false.
+        /// </summary>
+        private bool VerifyClientID()
+        {
+            byte byChipId = m_byREfuseArr[(int)E_FWDATA_OFFSET.E_FW_I2C_SLAVE_ID];
+            byte byCfgId = m_sMotorParamCfg.m_sUserStatusInfoCfg.UID1;
+            // Read ID stores the chip ID only after a good read, so 0 means it has not run.
+            if (byChipId == 0x00)
+            {
+                MessageBox.Show("please read chip ID first.", "Warning", MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
+                return false;
+            }
+            if (byChipId != byCfgId)
+            {
+                MessageBox.Show(string.Format("Chip ID 0x{0:X2} does not match the configured ID 0x{1:X2}.", byChipId, byCfgId), "Warning", MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
+                return false;
+            }
+            return true;
+        }
 
         private void tabControl1_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
