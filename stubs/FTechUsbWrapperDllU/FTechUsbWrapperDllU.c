@@ -12,6 +12,7 @@
  *   answers at the address the debugger uses, 1 when not. A scan finds it and uses its address.
  * - Command 4 writes the debugger's own registers (54 = target address); 7 clears the scan.
  * - GetNandID copies target registers (area 2) from dwStartAddr, dwDataCnt bytes.
+ * - The target powers up with its chip ID register (1, area 0x13) at 0x01 and all else 0.
  */
 #include <stdint.h>
 #include <string.h>
