@@ -58,7 +58,7 @@ namespace FT8101Debugger
             try
             {
                 // Counts processes sharing this executable's name, the current one included.
-                bool ret = (System.Diagnostics.Process.GetProcessesByName(System.Diagnostics.Process.GetCurrentProcess().ProcessName).Length > 2);
+                bool ret = (System.Diagnostics.Process.GetProcessesByName(System.Diagnostics.Process.GetCurrentProcess().ProcessName).Length > 1);
 
                 if (ret == false)
                 {
@@ -85,11 +85,25 @@ namespace FT8101Debugger
                         }
                     }
 
+                    // Created before the start-up window, so it stays Application.MainWindow, which
+                    // ParamStructureDef, LoginWindow and AdvancedWindow cast.
                     MainWindow mainWindow = new MainWindow();
+                    this.MainWindow = mainWindow;
+
+                    // Closing the start-up dialog must not end the program; closing it without a
+                    // choice does.
+                    this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+                    MyStartupWindow startupWindow = new MyStartupWindow();
+                    if (startupWindow.ShowDialog() != true)
+                    {
+                        this.Shutdown();
+                        return;
+                    }
+                    this.ShutdownMode = ShutdownMode.OnMainWindowClose;
 
                     //需要传递给主窗体响应相应的变量
-                    mainWindow.SetSensorModeCircuitType(1, 0, false);
-                    mainWindow.SetReloadFlag(false);
+                    mainWindow.SetSensorModeCircuitType(startupWindow.GetSensorMode(), startupWindow.GetCircuitType(), bInCmd);
+                    mainWindow.SetReloadFlag(startupWindow.GetReloadFlag());
 
                     mainWindow.Show();
                     // base.OnStartup raises the Startup event, so handlers of that event run only
