@@ -199,13 +199,15 @@ namespace FT8101Debugger
                 MessageBox.Show("invalid value, please input decimal integer between 0 and 255.");
                 bHasException = 1;
             }
-            // On bad input the box shows the stored value once defaults are loaded, otherwise 0.
+            // On bad input the box and the config keep the stored value once defaults are loaded,
+            // otherwise 0.
             if (bHasException != 0)
             {
                 if (mainWindow.m_byIsLoadDefault == 1)
                     textBox_SpdBlk0.Text = m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk0.ToString();
                 else
                     textBox_SpdBlk0.Text = "0";
+                temp = (byte)(mainWindow.m_byIsLoadDefault == 1 ? m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk0 : 0);
             }
             m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk0 = temp;
             // Mirrors the result into the main window's box of the same name.
@@ -288,6 +290,7 @@ namespace FT8101Debugger
                     textBox_SpdBlk1.Text = m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk1.ToString();
                 else
                     textBox_SpdBlk1.Text = "0";
+                temp = (byte)(mainWindow.m_byIsLoadDefault == 1 ? m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk1 : 0);
             }
             m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk1 = temp;
             mainWindow.textBox_SpdBlk1.Text = m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk1.ToString();
@@ -365,6 +368,7 @@ namespace FT8101Debugger
                     textBox_SpdBlk2.Text = m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk2.ToString();
                 else
                     textBox_SpdBlk2.Text = "0";
+                temp = (byte)(mainWindow.m_byIsLoadDefault == 1 ? m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk2 : 0);
             }
             m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk2 = temp;
             mainWindow.textBox_SpdBlk2.Text = m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlk2.ToString();
@@ -425,8 +429,8 @@ namespace FT8101Debugger
             try
             {
                 temp = Byte.Parse(input);
-                // Values 16..255 parse but are rejected here and forced to 0. Values above 255
-                // fail in Byte.Parse instead.
+                // Values 16..255 parse but are rejected here. Values above 255 fail in Byte.Parse
+                // instead.
                 if (temp > 0xf)
                 {
                     MessageBox.Show("invalid value, please input decimal integer between 0 and 15.");
@@ -445,6 +449,7 @@ namespace FT8101Debugger
                     textBox_SpdBlkWid.Text = m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlkWid.ToString();
                 else
                     textBox_SpdBlkWid.Text = "0";
+                temp = (byte)(mainWindow.m_byIsLoadDefault == 1 ? m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlkWid : 0);
             }
             m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlkWid = temp;
             mainWindow.textBox_SpdBlkWid.Text = m_sMotorParamCfg.m_sOtherParamS5Cfg.wSpdBlkWid.ToString();

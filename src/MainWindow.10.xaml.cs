@@ -117,6 +117,7 @@ namespace FT8101Debugger
                 if (!bIsEnabled)
                 {
                     MessageBox.Show("Invalid Device.", "Warning!", MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK, MessageBoxOptions.ServiceNotification);
+                    RestoreReadThread();
                     return;
                 }
                 // && binds tighter than ||, so the part is rejected when the transfer failed or

@@ -46,12 +46,10 @@ namespace FT8101Debugger
         {
             double dbCurveY = 0;
             int i = 0;
-            // The lookup below runs on these copies, taken before the rescale of
-            // m_fTableCurveXList, so the search sees the X values as they were on entry.
+            // The lookup below runs on these copies, taken after the rescale of
+            // m_fTableCurveXList, so every move sees the same X values.
             float[] fCurveXArr = new float[m_fTableCurveXList.Count];
             float[] fCurveYArr = new float[m_fTableCurveYList.Count];
-            m_fTableCurveXList.CopyTo(fCurveXArr, 0);
-            m_fTableCurveYList.CopyTo(fCurveYArr, 0);
 
             if ((comboBox_SpdCtrlMD.SelectedIndex == 0) && (comboBox_ContrlMode.SelectedIndex == 2))
             {
@@ -62,6 +60,8 @@ namespace FT8101Debugger
                 for (int j = 0; j < 7; j++)
                     m_fTableCurveXList[j] = m_fTableCurveXList[j] / m_fTableCurveXList[6] * 100f;
             }
+            m_fTableCurveXList.CopyTo(fCurveXArr, 0);
+            m_fTableCurveYList.CopyTo(fCurveYArr, 0);
 
             // Walks the segments in order and assumes X rises. An exact hit on either end returns
             // that point's Y. Otherwise the first segment whose right end is not below the pointer
@@ -467,7 +467,7 @@ namespace FT8101Debugger
                 if (iRets != 0)
                 {
                     if (m_byIsLoadDefault == 1)
-                        textBox_MinSpeed.Text = m_sMotorParamCfg.m_sTargetSpdCurve.wMinSpeed.ToString("0.000");
+                        textBox_MinSpeed.Text = m_sMotorParamCfg.m_sTargetSpdCurve.wMinSpeed.ToString();
                     else
                         textBox_MinSpeed.Text = (string)this.FindResource("Cfg_RunMinSpeed");
                 }

@@ -211,7 +211,7 @@ namespace FT8101Debugger
                             pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
                             pDraw.m_fTableCurvesRPM[4] = (float)0;
 
-                            pDraw.m_fTableCurveDuty[5] = (float)fXMax;
+                            pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - 0);
                             pDraw.m_fTableCurvesRPM[5] = (float)0;
                         }
                     }

@@ -552,8 +552,7 @@ namespace FT8101Debugger
             textBox_FaultStatus2.Text = m_byFaultStatus2.ToString();
             strBuildTmp = new StringBuilder();
             strBuildTmp.Capacity = 30;
-            // This always passes 0, so the label shows "IDLE" whatever m_byMotorStatus holds.
-            GetMotorStatusByIndex(strBuildTmp, (byte)0);
+            GetMotorStatusByIndex(strBuildTmp, m_byMotorStatus);
             lblMessage.Content = strBuildTmp.ToString();
 
             textBox_TargetSpeed.Text = m_wRunningSpeed.ToString();
@@ -838,7 +837,10 @@ namespace FT8101Debugger
                 System.Windows.MessageBox.Show("please connect device...", "Warning", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
             }
             else
+            {
+                m_eBtnOptType = E_BtnOptType.eBtn_OPT_DEBUG;
                 nRet = ExecuteDebugOperation();
+            }
         }
 
         private void MenuStop_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -849,7 +851,10 @@ namespace FT8101Debugger
                 System.Windows.MessageBox.Show("please connect device...", "Warning", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
             }
             else
+            {
+                m_eBtnOptType = E_BtnOptType.eBtn_OPT_STOP;
                 ExecuteStopOperation();
+            }
         }
 
         private void menuAbout_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -189,7 +189,7 @@ namespace FT8101Debugger
 
                 // Operation 0 reads the registers; WriteOpt (1) writes them.
                 nRes = DllDebuggerAPI.DLL_FT8215CmdPassThrough(0, ref sPreCcfgReg);
-                if (bRes == false)
+                if (nRes != 0)
                 {
                     nRes = (int)E_RES_TYPE.eRES_CREATE_TASK_FAIL;
                     break;

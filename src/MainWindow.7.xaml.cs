@@ -463,7 +463,7 @@ namespace FT8101Debugger
             iErrCode = DllDebuggerAPI.DLL_FT8215CmdPassThrough(1, ref sPreReg);
             if (iErrCode != 0)
             {
-                MessageBox.Show("write cflash1 Fail...");
+                MessageBox.Show("write cflash2 Fail...");
                 return;
             }
             //End cflash and cfglash

@@ -487,7 +487,7 @@ namespace FT8101Debugger
             }
 
             // This block runs after the one above, so only mode 3 ends with the Hz texts and
-            // "CLOCK:". Every other mode ends with "0.8%"/"0.1%" and "PWM:".
+            // "CLOCK:". Every other mode ends with "0.8%"/"1.6%" and "PWM:".
             if (bySpdCtrlMd == 3)
             {//config clock or pulse input 
                 radioButton_PwmOnOffhys0.Content = "8 Hz";
@@ -500,7 +500,7 @@ namespace FT8101Debugger
                 radioBtn_MotorDirEn.IsEnabled = true;
 
                 radioButton_PwmOnOffhys0.Content = "0.8%";
-                radioButton_PwmOnOffhys1.Content = "0.1%";
+                radioButton_PwmOnOffhys1.Content = "1.6%";
                 strPWM = "PWM:";
             }
 

@@ -52,8 +52,8 @@ namespace FT8101Debugger
 
         private void InitSensorModeAndCircuitType()
         {
-            // The path is built from the application folder, not the working directory.
-            commonConfigSetting.LoadConfig(AppDomain.CurrentDomain.BaseDirectory + "UserConfigFile\\FTClosedConfig.pfd");
+            // The same file Window_Closing writes under the working directory.
+            commonConfigSetting.LoadConfig(Environment.CurrentDirectory + "\\UserConfigFile\\FTClosedConfig.pfd");
 
             short i16SensorMode  = commonConfigSetting.m_i16SensorMode;
             byte  byCircuitType  = commonConfigSetting.m_byCircuitType;
