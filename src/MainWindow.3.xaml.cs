@@ -101,6 +101,13 @@ namespace FT8101Debugger
             cond = (m_paramClass.OtpDis == 0) ? false : true;
             if (!cond) radioBtn_OtpDis0.IsChecked = true;
             else radioBtn_OtpDis1.IsChecked = true;
+
+            // The list positions are the stored codes.
+            comboBox_LtpSel.SelectedIndex = m_paramClass.LtpSel;
+            comboBox_LcpSel.SelectedIndex = m_paramClass.LcpSel;
+            comboBox_chargesel.SelectedIndex = m_paramClass.ChargeSel;
+            cmb_LowSpdSel.SelectedIndex = m_paramClass.LowSpdSel;
+            textBox_LcpDa.Text = m_paramClass.LcpDa.ToString();
         }
 
         /**

@@ -1393,6 +1393,51 @@ namespace FT8101Debugger
             SetRadioGroup("DbgMd", radioBtn_dbgmd0, radioBtn_dbgmd1, radioBtn_dbgmd2, radioBtn_dbgmd3);
             SetRadioGroup("MotorDir", radioBtn_MotorDirDis, radioBtn_MotorDirEn);
             SetRadioGroup("Pwm", radioBtn_PwmDis, radioBtn_PwmEn);
+
+            // parameter controls: combo items and slider ranges
+            foreach (string item in new[] { "5 segment", "7 segment (run)", "7 segment (start)", "7 segment (start and run)" })
+                cmb_SegEn.Items.Add(item);
+            foreach (string item in new[] { "Mode 0", "Mode 1", "Mode 5", "Mode 7" })
+                comboBox_HallMode.Items.Add(item);
+            for (int i = 0; i < 4; i++)
+            {
+                comboBox_HallFgMd.Items.Add(i.ToString());
+                comboBox_LtpSel.Items.Add(i.ToString());
+                comboBox_LcpSel.Items.Add(i.ToString());
+                cmb_LowSpdSel.Items.Add(i == 3 ? "3 (99% Vdc)" : i.ToString());
+            }
+            for (int i = 0; i < 16; i++)
+                comboBox_CmpModeSel.Items.Add(string.Format("0x{0:X2}", i));
+            foreach (string item in new[] { "1us", "1.2us", "1.5us", "2us" })
+                comboBox_chargesel.Items.Add(item);
+            com_LimitEn.Items.Add("Disable");
+            com_LimitEn.Items.Add("Enable");
+            for (int i = 0; i < 8; i++)
+            {
+                comboBox_HallMd.Items.Add(i.ToString());
+                comboBox_HallSwiMd.Items.Add(m_clsDlgItemSet45.GetHallSwiStrByIdx((byte)i));
+            }
+            comboBox_PwmFlgSel.Items.Add("0");
+            comboBox_PwmFlgSel.Items.Add("1");
+            // widths as CalculateParam packs them; whole steps only
+            foreach (Slider slider in new[] { slider_HallLa0, slider_HallLa125, slider_HallLa250, slider_HallLa375, slider_HallLa500,
+                slider_HallLa625, slider_HallLa750, slider_HallLa875, slider_HallLa999, slider_AlignDuty, slider_AlignTime,
+                slider_TheCompSel, slider_TSMIN })
+                slider.Maximum = 15;
+            foreach (Slider slider in new[] { slider_HallLockSel, slider_HallSwiMd, slider_KSILDE, slider_udcBW })
+                slider.Maximum = 7;
+            foreach (Slider slider in new[] { slider_OvpThr, slider_UvpThr })
+                slider.Maximum = 31;
+            slider_LimitITrip.Maximum = 63;
+            slider_RPD12.Maximum = 63;
+            slider_LimitSel.Maximum = 3;
+            slider_RPD21.Maximum = 3;
+            foreach (Slider slider in new[] { slider_HallLa0, slider_HallLa125, slider_HallLa250, slider_HallLa375, slider_HallLa500,
+                slider_HallLa625, slider_HallLa750, slider_HallLa875, slider_HallLa999, slider_AlignDuty, slider_AlignTime,
+                slider_TheCompSel, slider_TSMIN, slider_HallLockSel, slider_HallSwiMd, slider_KSILDE, slider_udcBW,
+                slider_OvpThr, slider_UvpThr, slider_LimitITrip, slider_RPD12, slider_LimitSel, slider_RPD21,
+                slider_startduty, slider_duty, slider_time, slider_hall_align_speed })
+                slider.IsSnapToTickEnabled = true;
         }
 
         /// <summary>
