@@ -43,8 +43,6 @@ namespace FT8101Debugger
 
             //hall
             byte byHallMd = cfg.m_sHallParamCfg.byHallMd;
-            // Inverse of comboBox_HallMode_SelectionChanged: stored 5 and 7 are the items 2 and 3.
-            mainWindow.comboBox_HallMode.SelectedIndex = (byHallMd == 7) ? 3 : ((byHallMd == 5) ? 2 : byHallMd);
 
             if (cfg.m_sHallParamCfg.byHallComMd == 0)
                 mainWindow.radioBtn_HallComMd0.IsChecked = true;
@@ -86,6 +84,10 @@ namespace FT8101Debugger
             else mainWindow.radioBtn_HallRsv1_1.IsChecked = true;
             if (cfg.m_sHallLAMfpCfg.byHallPu == 0) mainWindow.radioBtn_HallPu0.IsChecked = true;
             else mainWindow.radioBtn_HallPu1.IsChecked = true;
+
+            // Inverse of comboBox_HallMode_SelectionChanged: stored 5 and 7 are the items 2 and 3.
+            // Set after the hall options, whose states its handler adjusts.
+            mainWindow.comboBox_HallMode.SelectedIndex = (byHallMd == 7) ? 3 : ((byHallMd == 5) ? 2 : byHallMd);
 
             mainWindow.slider_HallLockSel.Value = cfg.m_sHallParamCfg.fHallLockSel;
             mainWindow.textBlock_HallLockSel.Text = GetHallLockSelByIdx(cfg.m_sHallParamCfg.fHallLockSel).ToString();
