@@ -646,6 +646,65 @@ namespace FT8101Debugger
             return nRet;
         }
 
+        public int OpenSpecifyConfig(string filename)
+        {
+            if (null == commonConfigSetting)
+            {
+                return 1;
+            }
+            commonConfigSetting.LoadConfig(filename);
+            // A file made for another sensor mode or circuit type is not taken over; the caller
+            // shows the values commonConfigSetting now holds.
+            if (commonConfigSetting.m_i16SensorMode != m_i16SensorMode || commonConfigSetting.m_byCircuitType != m_byCircuitType)
+            {
+                return 2;
+            }
+            m_sMotorParamCfg.m_sAppStartupCfg = commonConfigSetting.m_sAppStartupCfg;
+            m_sMotorParamCfg.m_sHallParamCfg = commonConfigSetting.m_sHallParamCfg;
+            m_sMotorParamCfg.m_sHallLAMfpCfg = commonConfigSetting.m_sHallLAMfpCfg;
+            m_sMotorParamCfg.m_sOtherParamS5Cfg = commonConfigSetting.m_sOtherParamS5Cfg;
+            m_sMotorParamCfg.m_sMotorParamHwCfg = commonConfigSetting.m_sMotorParamHwCfg;
+            m_sMotorParamCfg.m_sFocParamCfg = commonConfigSetting.m_sFocParamCfg;
+            m_sMotorParamCfg.m_sIpdAlignCfg = commonConfigSetting.m_sIpdAlignCfg;
+            m_sMotorParamCfg.m_sStartCfg = commonConfigSetting.m_sStartCfg;
+            m_sMotorParamCfg.m_sRunCfg = commonConfigSetting.m_sRunCfg;
+            m_sMotorParamCfg.m_eSpecialRegCfg = commonConfigSetting.m_eSpecialRegCfg;
+            m_sMotorParamCfg.m_sExtendCfg = commonConfigSetting.m_sExtendCfg;
+            m_sMotorParamCfg.m_sTargetSpdCurve = commonConfigSetting.m_sTargetSpdCurve;
+            m_sMotorParamCfg.m_sOhterCfg = commonConfigSetting.m_sOhterCfg;
+            m_sMotorParamCfg.m_sProtectCfg = commonConfigSetting.m_sProtectCfg;
+            m_sMotorParamCfg.m_sOnOffTestCfg = commonConfigSetting.m_sOnOffTestCfg;
+            m_sMotorParamCfg.m_sWindHandleCfg = commonConfigSetting.m_sWindHandleCfg;
+            m_sMotorParamCfg.m_sUserStatusInfoCfg = commonConfigSetting.m_sUserStatusInfoCfg;
+            return 0;
+        }
+
+        private void UpdateUIDataToUserCfg()
+        {
+            // The sensor mode and circuit type chosen at start-up go with the parameters.
+            m_sMotorParamCfg.m_sAppStartupCfg.i16SensorMode = m_i16SensorMode;
+            m_sMotorParamCfg.m_sAppStartupCfg.byCircuitType = m_byCircuitType;
+            commonConfigSetting.m_i16SensorMode = m_i16SensorMode;
+            commonConfigSetting.m_byCircuitType = m_byCircuitType;
+            commonConfigSetting.m_sAppStartupCfg = m_sMotorParamCfg.m_sAppStartupCfg;
+            commonConfigSetting.m_sHallParamCfg = m_sMotorParamCfg.m_sHallParamCfg;
+            commonConfigSetting.m_sHallLAMfpCfg = m_sMotorParamCfg.m_sHallLAMfpCfg;
+            commonConfigSetting.m_sOtherParamS5Cfg = m_sMotorParamCfg.m_sOtherParamS5Cfg;
+            commonConfigSetting.m_sMotorParamHwCfg = m_sMotorParamCfg.m_sMotorParamHwCfg;
+            commonConfigSetting.m_sFocParamCfg = m_sMotorParamCfg.m_sFocParamCfg;
+            commonConfigSetting.m_sIpdAlignCfg = m_sMotorParamCfg.m_sIpdAlignCfg;
+            commonConfigSetting.m_sStartCfg = m_sMotorParamCfg.m_sStartCfg;
+            commonConfigSetting.m_sRunCfg = m_sMotorParamCfg.m_sRunCfg;
+            commonConfigSetting.m_eSpecialRegCfg = m_sMotorParamCfg.m_eSpecialRegCfg;
+            commonConfigSetting.m_sExtendCfg = m_sMotorParamCfg.m_sExtendCfg;
+            commonConfigSetting.m_sTargetSpdCurve = m_sMotorParamCfg.m_sTargetSpdCurve;
+            commonConfigSetting.m_sOhterCfg = m_sMotorParamCfg.m_sOhterCfg;
+            commonConfigSetting.m_sProtectCfg = m_sMotorParamCfg.m_sProtectCfg;
+            commonConfigSetting.m_sOnOffTestCfg = m_sMotorParamCfg.m_sOnOffTestCfg;
+            commonConfigSetting.m_sWindHandleCfg = m_sMotorParamCfg.m_sWindHandleCfg;
+            commonConfigSetting.m_sUserStatusInfoCfg = m_sMotorParamCfg.m_sUserStatusInfoCfg;
+        }
+
         public void SetSensorModeCircuitType(short sensorMode, byte CircuitType, bool isInCommand)
         {
             m_i16SensorMode = sensorMode;
