@@ -38,17 +38,18 @@ namespace FT8101Debugger
         public ParamStructureDef.S_UserStatusInfoCtrlCfg m_sUserStatusInfoCfg;
 
         /// <summary>
-        /// Reads every line it knows into the fields. A missing or unreadable file throws nothing
-        /// and leaves the values as they were, so the sensor mode stays -1 if nothing was loaded.
+        /// Reads the lines into the fields. A missing or unreadable file throws nothing and leaves
+        /// the values as they were, so the sensor mode stays -1 if nothing was loaded; a line that
+        /// does not parse ends the load, keeping the lines before it.
         /// </summary>
         public void LoadConfig(string path)
         {
+            // a file without the sensor mode lines keeps the current values
+            m_sAppStartupCfg.i16SensorMode = m_i16SensorMode;
+            m_sAppStartupCfg.byCircuitType = m_byCircuitType;
             try
             {
                 string[] lines = File.ReadAllLines(path);
-                // a file without the sensor mode lines keeps the current values
-                m_sAppStartupCfg.i16SensorMode = m_i16SensorMode;
-                m_sAppStartupCfg.byCircuitType = m_byCircuitType;
                 foreach (string line in lines)
                 {
                     int nPos = line.IndexOf('=');
@@ -70,12 +71,12 @@ namespace FT8101Debugger
                     field.SetValue(sectionValue, Convert.ChangeType(strValue, field.FieldType, CultureInfo.InvariantCulture));
                     section.SetValue(this, sectionValue);
                 }
-                m_i16SensorMode = m_sAppStartupCfg.i16SensorMode;
-                m_byCircuitType = m_sAppStartupCfg.byCircuitType;
             }
             catch
             {
             }
+            m_i16SensorMode = m_sAppStartupCfg.i16SensorMode;
+            m_byCircuitType = m_sAppStartupCfg.byCircuitType;
         }
 
         /// <summary>
