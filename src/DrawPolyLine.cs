@@ -75,7 +75,12 @@ namespace FT8101Debugger
             DrawText(dc, XUnit, new Point(area.Right - 2, area.Bottom - 2), 1, 1);
             DrawText(dc, YUnit, new Point(area.Left + 4, area.Top + 2), 0, 0);
 
-            PointCollection pts = GetCurvePoints();
+            DrawPoints(dc, PolyPen, GetCurvePoints());
+        }
+
+        // Draws the open polyline through the points; NormalDrawingElement8215ClsLp uses it too.
+        internal static void DrawPoints(DrawingContext dc, Pen pen, PointCollection pts)
+        {
             if (pts.Count > 1)
             {
                 StreamGeometry line = new StreamGeometry();
@@ -85,7 +90,7 @@ namespace FT8101Debugger
                     pts.RemoveAt(0);
                     ctx.PolyLineTo(pts, true, true);
                 }
-                dc.DrawGeometry(null, PolyPen, line);
+                dc.DrawGeometry(null, pen, line);
             }
         }
 

@@ -153,14 +153,7 @@ namespace FT8101Debugger
             for (int i = 0; i < nCount; i++)
                 pts.Add(new Point(left + m_fTableCurveDuty[i] / 100.0 * (right - left),
                                   bottom - m_fTableCurvesRPM[i] / fStopVLowVRangeMax * (bottom - top)));
-            StreamGeometry line = new StreamGeometry();
-            using (StreamGeometryContext ctx = line.Open())
-            {
-                ctx.BeginFigure(pts[0], false, false);
-                pts.RemoveAt(0);
-                ctx.PolyLineTo(pts, true, true);
-            }
-            dc.DrawGeometry(null, CurvePen, line);
+            DrawPolyLine.DrawPoints(dc, CurvePen, pts);
         }
 
         private void DrawMark(DrawingContext dc, double duty, string text, double left, double right, double top, double bottom)
