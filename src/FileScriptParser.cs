@@ -9,8 +9,9 @@ namespace FT8101Debugger
     /// <summary>
     /// Loads and saves one whole parameter set (*.pfd) as text, one "name = value" line per field:
     /// "m_byLogEn = 1", then "section.field = value" for every field of every section, such as
-    /// "m_sHallParamCfg.byHallMd = 0". Numbers use the invariant culture. It holds the sections
-    /// themselves, under the names ParamStructureDef uses, and never constructs ParamStructureDef.
+    /// "m_sHallParamCfg.byHallMd = 0", and for every property of m_paramClass. Numbers use the
+    /// invariant culture. It holds the sections themselves, under the names ParamStructureDef and
+    /// MainWindow use, and never constructs ParamStructureDef.
     /// </summary>
     public class FileScriptParser
     {
@@ -36,15 +37,21 @@ namespace FT8101Debugger
         public ParamStructureDef.S_OnOffTestCfg m_sOnOffTestCfg;
         public ParamStructureDef.S_WindHandleCfg m_sWindHandleCfg;
         public ParamStructureDef.S_UserStatusInfoCtrlCfg m_sUserStatusInfoCfg;
+        public ParamClassDef m_paramClass = new ParamClassDef();
 
         /// <summary>
-        /// Reads the lines into the fields. A missing or unreadable file throws nothing and leaves
-        /// the values as they were, so the sensor mode stays -1 if nothing was loaded; a line that
-        /// does not parse ends the load, keeping the lines before it.
+        /// Reads the lines into the fields, starting from a new parser's values. A missing or
+        /// unreadable file throws nothing and leaves those, so the sensor mode is -1 if nothing
+        /// was loaded; a line that does not parse ends the load, keeping the lines before it.
         /// </summary>
         public void LoadConfig(string path)
         {
-            // a file without the sensor mode lines keeps the current values
+            FileScriptParser clean = new FileScriptParser();
+            foreach (FieldInfo member in GetType().GetFields())
+            {
+                member.SetValue(this, member.GetValue(clean));
+            }
+            // a file without the sensor mode lines leaves -1
             m_sAppStartupCfg.i16SensorMode = m_i16SensorMode;
             m_sAppStartupCfg.byCircuitType = m_byCircuitType;
             try
@@ -65,9 +72,16 @@ namespace FT8101Debugger
                         section.SetValue(this, Convert.ChangeType(strValue, section.FieldType, CultureInfo.InvariantCulture));
                         continue;
                     }
-                    // the section is a struct: set the field on a boxed copy, then store it back
+                    // a struct section: set the field on a boxed copy, then store it back;
+                    // m_paramClass: set the property
                     object sectionValue = section.GetValue(this);
                     FieldInfo field = section.FieldType.GetField(names[1]);
+                    if (field == null)
+                    {
+                        PropertyInfo property = section.FieldType.GetProperty(names[1]);
+                        property.SetValue(sectionValue, Convert.ChangeType(strValue, property.PropertyType, CultureInfo.InvariantCulture));
+                        continue;
+                    }
                     field.SetValue(sectionValue, Convert.ChangeType(strValue, field.FieldType, CultureInfo.InvariantCulture));
                     section.SetValue(this, sectionValue);
                 }
@@ -101,6 +115,10 @@ namespace FT8101Debugger
                 foreach (FieldInfo field in section.FieldType.GetFields())
                 {
                     sb.Append(section.Name + "." + field.Name + " = " + ToText(field.GetValue(sectionValue)) + "\r\n");
+                }
+                foreach (PropertyInfo property in section.FieldType.GetProperties())
+                {
+                    sb.Append(section.Name + "." + property.Name + " = " + ToText(property.GetValue(sectionValue)) + "\r\n");
                 }
             }
             try

@@ -411,11 +411,15 @@ namespace FT8101Debugger
 
         /// <summary>
         /// Empties the lists HandleParamDisplay fills by appending, so a reload does not double
-        /// them. The config is reloaded right after, which overwrites what the emptied lists'
-        /// handlers store.
+        /// them. The parameters stay as they were: what the emptied lists' handlers store (255 for
+        /// no selection) is put back, and the RSD handler, which warns about an empty list, is
+        /// not called.
         /// </summary>
         private void ClearUIContent()
         {
+            System.Reflection.FieldInfo[] sections = typeof(ParamStructureDef).GetFields();
+            object[] values = Array.ConvertAll(sections, section => section.GetValue(m_sMotorParamCfg));
+            comboBox_RSDMode.SelectionChanged -= comboBox_RSDMode_SelectionChanged;
             comboBox_FanDaBeiShu.Items.Clear();
             comboBox_SMPMode.Items.Clear();
             comboBox_RPDAlign.Items.Clear();
@@ -434,6 +438,11 @@ namespace FT8101Debugger
             comboBox_SlpDis.Items.Clear();
             comboBox_FocDebug12.Items.Clear();
             comboBox_FocDebug34.Items.Clear();
+            comboBox_RSDMode.SelectionChanged += comboBox_RSDMode_SelectionChanged;
+            for (int i = 0; i < sections.Length; i++)
+            {
+                sections[i].SetValue(m_sMotorParamCfg, values[i]);
+            }
         }
 
         private void InitSliderTicks(Slider slider, string strResourceKey)

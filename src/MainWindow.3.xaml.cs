@@ -682,6 +682,11 @@ namespace FT8101Debugger
             m_sMotorParamCfg.m_sOnOffTestCfg = commonConfigSetting.m_sOnOffTestCfg;
             m_sMotorParamCfg.m_sWindHandleCfg = commonConfigSetting.m_sWindHandleCfg;
             m_sMotorParamCfg.m_sUserStatusInfoCfg = commonConfigSetting.m_sUserStatusInfoCfg;
+            // into the same m_paramClass, so what is bound to it stays bound
+            foreach (System.Reflection.PropertyInfo property in typeof(ParamClassDef).GetProperties())
+            {
+                property.SetValue(m_paramClass, property.GetValue(commonConfigSetting.m_paramClass));
+            }
             return 0;
         }
 
@@ -709,6 +714,10 @@ namespace FT8101Debugger
             commonConfigSetting.m_sOnOffTestCfg = m_sMotorParamCfg.m_sOnOffTestCfg;
             commonConfigSetting.m_sWindHandleCfg = m_sMotorParamCfg.m_sWindHandleCfg;
             commonConfigSetting.m_sUserStatusInfoCfg = m_sMotorParamCfg.m_sUserStatusInfoCfg;
+            foreach (System.Reflection.PropertyInfo property in typeof(ParamClassDef).GetProperties())
+            {
+                property.SetValue(commonConfigSetting.m_paramClass, property.GetValue(m_paramClass));
+            }
         }
 
         public void SetSensorModeCircuitType(short sensorMode, byte CircuitType, bool isInCommand)
@@ -809,7 +818,6 @@ namespace FT8101Debugger
             };
             if (file.ShowDialog() == true)
             {
-                ClearUIContent();
                 nRet = OpenSpecifyConfig(file.FileName);
                 // A nonzero result is treated as a sensor mode or circuit type mismatch. The
                 // message compares the current values with those commonConfigSetting now holds
@@ -827,10 +835,11 @@ namespace FT8101Debugger
 
                     System.Windows.MessageBox.Show(strTip, "NOT MATCH", MessageBoxButton.OK, MessageBoxImage.Asterisk);
 
-                    // Returning here skips the UI refresh, the LcpDa override and the adWindow
-                    // update that follow ClearUIContent.
+                    // Returning here leaves the parameters and the UI as they were, and skips
+                    // the LcpDa override and the adWindow update.
                     return;
                 }
+                ClearUIContent();
                 UpdateUserConfigToUI();
 
                 checkBox_SimulateComm.IsChecked = false;

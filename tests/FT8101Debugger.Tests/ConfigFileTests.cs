@@ -32,6 +32,8 @@ namespace FT8101Debugger.Tests
                 }
                 section.SetValue(parser, value);
             }
+            foreach (PropertyInfo property in typeof(ParamClassDef).GetProperties())
+                property.SetValue(parser.m_paramClass, (byte)(n++ % 100 + 1));
         }
 
         [Fact]
@@ -54,7 +56,10 @@ namespace FT8101Debugger.Tests
                 Assert.Equal(3, loaded.m_byCircuitType);
                 Assert.Equal(1, loaded.m_byLogEn);
                 foreach (FieldInfo section in typeof(FileScriptParser).GetFields())
-                    Assert.Equal(section.GetValue(saved), section.GetValue(loaded));
+                    if (section.FieldType != typeof(ParamClassDef))
+                        Assert.Equal(section.GetValue(saved), section.GetValue(loaded));
+                foreach (PropertyInfo property in typeof(ParamClassDef).GetProperties())
+                    Assert.Equal(property.GetValue(saved.m_paramClass), property.GetValue(loaded.m_paramClass));
             }
             finally
             {
@@ -65,9 +70,25 @@ namespace FT8101Debugger.Tests
         [Fact]
         public void MissingFileLeavesNoSavedChoice()
         {
+            // the parser is reused, as MainWindow reuses commonConfigSetting: the file it saved
+            // before must not come back as the missing file's values
             FileScriptParser parser = new FileScriptParser();
+            parser.m_i16SensorMode = 1;
+            parser.m_paramClass.LcpDa = 63;
+            string file = TempFile();
+            try
+            {
+                Assert.Equal(0, parser.SaveConfig(file));
+                parser.LoadConfig(file);
+                Assert.Equal(1, parser.m_i16SensorMode);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
             parser.LoadConfig(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "FTClosedConfig.pfd"));
             Assert.Equal(-1, parser.m_i16SensorMode);
+            Assert.Equal(0, parser.m_paramClass.LcpDa);
         }
 
         [Fact]
