@@ -210,12 +210,12 @@ namespace FT8101Debugger
         }
         /// <summary>
         /// The connected target must be the chip the settings name: the chip ID btn_ReadID_Click
-        /// read from it must equal the configured ID (UID1). Otherwise it says so and returns false.
+        /// read from it must equal the configured ID typed in textBox_UID1 (hex). Otherwise it says so and returns false.
         /// </summary>
         private bool VerifyClientID()
         {
             byte byChipId = m_byREfuseArr[(int)E_FWDATA_OFFSET.E_FW_I2C_SLAVE_ID];
-            byte byCfgId = m_sMotorParamCfg.m_sUserStatusInfoCfg.UID1;
+            byte byCfgId = Convert.ToByte(textBox_UID1.Text, 16);
             // Read ID stores the chip ID only after a good read, so 0 means it has not run.
             if (byChipId == 0x00)
             {

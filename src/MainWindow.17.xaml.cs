@@ -49,6 +49,9 @@ namespace FT8101Debugger
             InitOnOffConfig(checkBox_EnNewOnOffTest.IsChecked == true);
             InitTabControl((byte)tabControl1.SelectedIndex);
 
+            // Read ID and Write ID stay disabled until a debugger is found, as a removal leaves them.
+            btn_ReadID.IsEnabled = false;
+            btn_WriteID.IsEnabled = false;
             // A debugger already plugged in sends no WM_DEVICECHANGE, so scan once as WndProc does.
             try
             {

@@ -132,7 +132,7 @@ namespace FT8101Debugger
         /// <summary>
         /// Polls m_wDownloadFlag, which the write handler sets. A value of 1 shows green PASS and
         /// stops the timer after blocking the UI thread for 200 ms. A value of 2 shows red FAIL and
-        /// leaves the timer running. A value of 0 changes nothing.
+        /// stops the timer. A value of 0 changes nothing.
         /// </summary>
         private void Downloadtimer_Tick(object sender, EventArgs e)
         {
@@ -162,6 +162,7 @@ namespace FT8101Debugger
 
                     label_VerifyStatus.Content = "FAIL";
                     btn_Verify.IsEnabled = true;
+                    Downloadtimer.Stop();
                 }
             }
         }
