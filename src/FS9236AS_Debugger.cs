@@ -142,14 +142,20 @@ namespace FT8101Debugger
                     for (int j = 0; j < ColCount; j++)
                     {
                         // Commas go only between fields, so a row with 3 columns gets 2 commas. A
-                        // DBNull cell is written as an empty field.
+                        // DBNull cell is written as an empty field. A field holding a comma or a
+                        // quote is quoted, its quotes doubled, as CSV does.
+                        string strField = dataRow[j].ToString();
+                        if (strField.Contains(",") || strField.Contains("\""))
+                        {
+                            strField = "\"" + strField.Replace("\"", "\"\"") + "\"";
+                        }
                         if (j == 0)
                         {
-                            oneLine.Append(dataRow[j]);
+                            oneLine.Append(strField);
                         }
                         else
                         {
-                            oneLine.AppendFormat(",{0}", dataRow[j]);
+                            oneLine.AppendFormat(",{0}", strField);
                         }
                     }
                     writer0.WriteLine(oneLine.ToString());
