@@ -12,6 +12,11 @@
  *   answers at the address the debugger uses, 1 when not. A scan finds it and uses its address.
  * - Command 4 writes the debugger's own registers (54 = target address); 7 clears the scan.
  * - GetNandID copies target registers (area 2) from dwStartAddr, dwDataCnt bytes.
+ * - The motor: run registers 0x02 (high byte) and 0x03 (low byte) hold the speed command, and
+ *   each write to area 2 sets the status block the program reads from 64 after it: the motor
+ *   state at 64 (4 RUN while the command is nonzero, 0 IDLE at 0) and the running speed at 68/69,
+ *   high byte first, as half the command word (the program reads 0x8000 as its base speed).
+ *   Nothing else is modelled: no faults, no ramp, no timing.
  * - The target powers up with its chip ID register (1, area 0x13) at 0x01 and all else 0.
  */
 #include <stdint.h>
@@ -87,6 +92,10 @@ typedef void (STUB_CDECL *PFN_GPL32DownloaderCallback)(S_GPL32DownloaderCallback
 #define OP_ERASE 40
 #define REG_CHIP_ID 1             /* reads 0x01 on this target */
 #define REG_I2CADDR 0x88          /* (slave address << 1) | UVLO disable */
+#define REG_SPD_CMD 0x02          /* run area: speed command high byte, 0x03 the low byte */
+#define REG_STATUS 64             /* run area: status block, +0 motor state, +4/+5 running speed */
+#define MOTOR_IDLE 0
+#define MOTOR_RUN 4
 #define DBG_TGT_ADDR 54           /* debugger register: address of the target it talks to */
 #define NO_ADDR 0xFF
 
@@ -208,6 +217,15 @@ STUB_API BOOL32 STUB_CALL DLL_GPLB32SetOptType(uint8_t byOptType, uint8_t byAccT
     return 1;
 }
 
+static void motor_follow(void)
+{
+    uint32_t *run = g_mem[AREA_RUN];
+    uint32_t cmd = ((run[REG_SPD_CMD] & 0xFF) << 8) | (run[REG_SPD_CMD + 1] & 0xFF);
+    run[REG_STATUS] = cmd != 0 ? MOTOR_RUN : MOTOR_IDLE;
+    run[REG_STATUS + 4] = (cmd >> 1) >> 8;
+    run[REG_STATUS + 5] = (cmd >> 1) & 0xFF;
+}
+
 static int32_t flash_block(uint8_t byWriteData, S_PreReg *p)
 {
     uint32_t start = p->adwRegAdd[0], cnt = p->adwRegVal[0], i;
@@ -248,6 +266,8 @@ static int32_t pass_through(uint8_t byWriteData, S_PreReg *p)
             else
                 g_mem[g_area][p->adwRegAdd[i]] = p->adwRegVal[i];
         }
+        if (byWriteData == 1 && g_area == AREA_RUN)
+            motor_follow();
         return 0;
     case 3:
         if (n < 2)
