@@ -210,7 +210,8 @@ namespace FT8101Debugger
         }
         /// <summary>
         /// The connected target must be the chip the settings name: the chip ID btn_ReadID_Click
-        /// read from it must equal the configured ID typed in textBox_UID1 (hex). Otherwise it says so and returns false.
+        /// read from it must equal the configured ID typed in textBox_UID1 (hex). Otherwise it
+        /// says so and returns false.
         /// </summary>
         private bool VerifyClientID()
         {
