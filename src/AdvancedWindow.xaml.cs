@@ -31,7 +31,8 @@ namespace FT8101Debugger
 
         /// <summary>
         /// Must be assigned before the window is first shown, since Window_Loaded reads it at once.
-        /// Handlers write into this object directly.
+        /// Handlers write into this object directly and mirror the choice into the main window's
+        /// control of the same name, which ConverUIToParam reads back.
         /// </summary>
         private ParamStructureDef m_motorParamCfg;
         public ParamStructureDef m_sMotorParamCfg
@@ -48,11 +49,13 @@ namespace FT8101Debugger
             slider_EFreQAcc.Minimum = 0;
             slider_EFreQAcc.Maximum = 32;
             // Snapping to whole ticks keeps the bound text an integer from 0 to 32, which
-            // Byte.Parse in Window_Closing accepts.
-            textBlock_EFreQAcc.Text = m_sMotorParamCfg.m_sStartCfg.byFocEfreqAccx.ToString();
+            // Byte.Parse in Window_Closing accepts. The main window's slider stores its value only
+            // through ConverUIToParam, so its text is the current one.
+            textBlock_EFreQAcc.Text = mainWindow.textBlock_EFreQAcc.Text;
 
             // Setting IsChecked raises the Checked handlers below, so each choice is written back
-            // to the config. For reverse alignment this also refreshes the main window's display.
+            // to the config and the main window. For reverse alignment this also refreshes the main
+            // window's display.
             if (m_sMotorParamCfg.m_sIpdAlignCfg.byRvsAlignEn == 0)
                 radioBtn_RvsAlignEn0.IsChecked = true;
             else
@@ -63,7 +66,8 @@ namespace FT8101Debugger
             else
                 radioBtn_HallCallMdEn.IsChecked = true;
 
-            if (mainWindow.m_sMotorParamCfg.m_sHallParamCfg.byHallForMd == 0)
+            // The main window forces its hidden choice off in some modes without storing it.
+            if (mainWindow.radioBtn_HallForMDEn.IsChecked != true)
                 radioBtn_HallForMdDis.IsChecked = true;
             else
                 radioBtn_HallForMDEn.IsChecked = true;
@@ -106,6 +110,7 @@ namespace FT8101Debugger
             CheckSpdBlk2InputValid();
             CheckSpdBlkWidInputValid();
             m_sMotorParamCfg.m_sStartCfg.byFocEfreqAccx = Byte.Parse(textBlock_EFreQAcc.Text);
+            mainWindow.textBlock_EFreQAcc.Text = textBlock_EFreQAcc.Text;
 
             //窗口不关闭，只隐藏
             e.Cancel = true;
@@ -116,12 +121,14 @@ namespace FT8101Debugger
         private void radioBtn_RvsAlignEn0_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sIpdAlignCfg.byRvsAlignEn = 0;
+            mainWindow.radioBtn_RvsAlignEn0.IsChecked = true;
             mainWindow.HandleAlignDisplay(m_sMotorParamCfg.m_sIpdAlignCfg.byRpdAlignEn);
         }
 
         private void radioBtn_RvsAlignEn1_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sIpdAlignCfg.byRvsAlignEn = 1;
+            mainWindow.radioBtn_RvsAlignEn1.IsChecked = true;
             mainWindow.HandleAlignDisplay(m_sMotorParamCfg.m_sIpdAlignCfg.byRpdAlignEn);
         }
 
@@ -129,33 +136,39 @@ namespace FT8101Debugger
         private void radioBtn_HallCalMdDis_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sHallParamCfg.byHallCalMd = 0;
+            mainWindow.radioBtn_HallCalMdDis.IsChecked = true;
         }
 
         private void radioBtn_HallCallMdEn_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sHallParamCfg.byHallCalMd = 1;
+            mainWindow.radioBtn_HallCallMdEn.IsChecked = true;
         }
 
         // 处理“滤波强制启动开关”单选框
         private void radioBtn_HallForMdDis_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sHallParamCfg.byHallForMd = 0;
+            mainWindow.radioBtn_HallForMdDis.IsChecked = true;
         }
 
         private void radioBtn_HallForMDEn_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sHallParamCfg.byHallForMd = 1;
+            mainWindow.radioBtn_HallForMDEn.IsChecked = true;
         }
 
         // 处理“霍尔方波跟随时不同方波宽度”单选框
         private void radioBtn_HallPu0_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sHallLAMfpCfg.byHallPu = 0;
+            mainWindow.radioBtn_HallPu0.IsChecked = true;
         }
 
         private void radioBtn_HallPu1_Checked(object sender, RoutedEventArgs e)
         {
             m_sMotorParamCfg.m_sHallLAMfpCfg.byHallPu = 1;
+            mainWindow.radioBtn_HallPu1.IsChecked = true;
         }
 
         // 限制速度检测值的输入：速度检查值0

@@ -85,9 +85,13 @@ namespace FT8101Debugger
             if (cfg.m_sHallLAMfpCfg.byHallPu == 0) mainWindow.radioBtn_HallPu0.IsChecked = true;
             else mainWindow.radioBtn_HallPu1.IsChecked = true;
 
-            // Inverse of comboBox_HallMode_SelectionChanged: stored 5 and 7 are the items 2 and 3.
-            // Set after the hall options, whose states its handler adjusts.
-            mainWindow.comboBox_HallMode.SelectedIndex = (byHallMd == 7) ? 3 : ((byHallMd == 5) ? 2 : byHallMd);
+            // Inverse of comboBox_HallMode_SelectionChanged: stored 3 and 5 are the items 2 and 3 in
+            // sensorless mode (2), stored 5 and 7 otherwise. Set after the hall options, whose states
+            // its handler adjusts.
+            if (mainWindow.m_i16SensorMode == 2)
+                mainWindow.comboBox_HallMode.SelectedIndex = (byHallMd == 5) ? 3 : ((byHallMd == 3) ? 2 : byHallMd);
+            else
+                mainWindow.comboBox_HallMode.SelectedIndex = (byHallMd == 7) ? 3 : ((byHallMd == 5) ? 2 : byHallMd);
 
             mainWindow.slider_HallLockSel.Value = cfg.m_sHallParamCfg.fHallLockSel;
             mainWindow.textBlock_HallLockSel.Text = GetHallLockSelByIdx(cfg.m_sHallParamCfg.fHallLockSel).ToString();

@@ -24,6 +24,8 @@ namespace FT8101Debugger
         {
             // Room for the tick texts left of and below the axes; callers may set their own.
             Padding = new Thickness(50, 10, 20, 20);
+            // Without a template the control measures 0 by 0, so both sizes need a minimum.
+            MinWidth = 300;
             MinHeight = 200;
         }
 

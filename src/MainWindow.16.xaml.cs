@@ -124,10 +124,10 @@ namespace FT8101Debugger
             m_sMotorParamCfg.m_sProtectCfg.byLtpAdj = (byte)comboBox_LtpAdj.SelectedIndex;
 
             //OTHERCFG
-            m_sMotorParamCfg.m_sOhterCfg.bySpdCtrlMd = (byte)comboBox_SpdCtrlMD.SelectedIndex;
-            // The hysteresis pair belongs to byPwmOnoffhysClk in speed control mode 3, as in the
-            // display.
-            if (m_sMotorParamCfg.m_sOhterCfg.bySpdCtrlMd == 3)
+            // bySpdCtrlMd follows the combo through comboBox_SpdCtrlMD_SelectionChanged, so a mode
+            // forced for one download stays. The hysteresis pair belongs to byPwmOnoffhysClk in
+            // speed control mode 3, as in the display.
+            if (comboBox_SpdCtrlMD.SelectedIndex == 3)
                 ReadRadio(ref m_sMotorParamCfg.m_sRunCfg.byPwmOnoffhysClk, radioButton_PwmOnOffhys0, radioButton_PwmOnOffhys1);
             else
                 ReadRadio(ref m_sMotorParamCfg.m_sRunCfg.byPwmOnoffhys, radioButton_PwmOnOffhys0, radioButton_PwmOnOffhys1);

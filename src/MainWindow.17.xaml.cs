@@ -91,7 +91,8 @@ namespace FT8101Debugger
         }
 
         /// <summary>
-        /// The window is created once and edits m_sMotorParamCfg itself; its Closing only hides it.
+        /// The window is created once and edits m_sMotorParamCfg itself; its Closing only hides it,
+        /// so each later opening refreshes it from the current values (its Loaded does the first).
         /// </summary>
         private void btn_advancedOptions_Click(object sender, RoutedEventArgs e)
         {
@@ -100,6 +101,8 @@ namespace FT8101Debugger
                 adWindow = new AdvancedWindow();
                 adWindow.m_sMotorParamCfg = m_sMotorParamCfg;
             }
+            else
+                adWindow.InitUIComponent();
             adWindow.Show();
             adWindow.Activate();
         }

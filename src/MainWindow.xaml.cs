@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Shapes;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
@@ -214,7 +215,7 @@ namespace FT8101Debugger
         ParamClassDef m_paramClass = new ParamClassDef();
 
         // sensor mode (-1 none, 0 full, 1 sensor, 2 sensorless) and circuit type chosen at start-up
-        private short m_i16SensorMode = -1;
+        internal short m_i16SensorMode = -1;
         private byte m_byCircuitType = 0;
         private bool m_bReload = false;
         private bool m_isInitialized = false;
@@ -1200,8 +1201,8 @@ namespace FT8101Debugger
                 label_XON0, label_XON, slider_XON, textBox_XON, textBlock_XON, label_XON_Percent,
                 slider_XMax, textBox_XMax, textBlock_XMax, label_XMax,
                 slider_XON0, textBox_XON0, textBlock_XON0, label_XON0_Percent);
-            FillGrid(gridCLCurve, 2, labelPWM, labelRPM);
-            AddAll(AddGroup(tab2, groupBox_Curve), gridCLCurve);
+            // The readout sits beside the grid, since each curve redraw clears the grid's children.
+            AddAll(AddGroup(tab2, groupBox_Curve), gridCLCurve, labelPWM, labelRPM);
 
             // extended settings
             Panel tab3 = AddTab(tabItem3);
@@ -1351,6 +1352,8 @@ namespace FT8101Debugger
             checkBox_SimulateComm.Content = "Simulate Comm";
             checkBox_AutoExitMsgBox.Content = "Auto Exit Message Box";
             groupBox1.Header = "Device";
+            label44.Content = "Slave ID";
+            label45.Content = "UID1";
             btn_ReadID.Content = "Read ID";
             btn_WriteID.Content = "Write ID";
             tabItem7.Header = "Hall";
@@ -1385,6 +1388,15 @@ namespace FT8101Debugger
             tabItem6.Header = "Code File";
             btn_Generate.Content = "Generate";
             btn_Open.Content = "Open";
+            label_CodeFile.Content = "Code File";
+            label_SrcCodeFile.Content = "Source CRC";
+            label_CodeFileAddress.Content = "I2C Address";
+            label_WriteFile.Content = "Write File";
+            label_VerifyFile.Content = "Verify File";
+            label_ChipCode.Content = "Chip CRC";
+            label_WriteTotalCnt.Content = "Total";
+            label_WritePassedCnt.Content = "Passed";
+            label_WriteFailedCnt.Content = "Failed";
             checkBox_EnableWritingMode.Content = "Enable Writing Mode";
             btn_WriteEfuse.Content = "Write";
             btn_Verify.Content = "Verify";
@@ -1445,9 +1457,11 @@ namespace FT8101Debugger
             BindSliderText(slider_LockEmfThd, textBlock_LockEmfThd);
             BindSliderText(slider_TheCompSel, textBox_TheCompSel);
             BindSliderText(slider_LimitSel, textBlock_LimitSel);
-            BindSliderText(slider_udcBW, textBox_udcBW);
+            BindSliderText(slider_udcBW, textBlock_udcBW);
             BindSliderText(udc_bw_adj, bw_adj);
             BindSliderText(slider_SpdCtrl, textBox_SpdCtrl);
+            // The box follows LcpDa, so the override of HandleLcpDaValue shows and is read back.
+            textBox_LcpDa.SetBinding(TextBox.TextProperty, new Binding("LcpDa") { Source = m_paramClass, Mode = BindingMode.TwoWay });
 
             // window, timers and worker
             SourceInitialized += win_SourceInitialized;
