@@ -417,7 +417,7 @@ namespace FT8101Debugger
         /// </summary>
         private void ClearUIContent()
         {
-            System.Reflection.FieldInfo[] sections = typeof(ParamStructureDef).GetFields();
+            System.Reflection.FieldInfo[] sections = typeof(ParamStructureDef).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
             object[] values = Array.ConvertAll(sections, section => section.GetValue(m_sMotorParamCfg));
             comboBox_RSDMode.SelectionChanged -= comboBox_RSDMode_SelectionChanged;
             comboBox_FanDaBeiShu.Items.Clear();

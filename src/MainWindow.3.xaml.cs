@@ -893,10 +893,11 @@ namespace FT8101Debugger
             ClearUIContent();
             // The default config path is relative to the current working directory.
             string strPath = Environment.CurrentDirectory + "\\UserConfigFile\\Config\\Config.pfd";
-            // Unlike menuOpen_Click, the result is not checked here, so the UI is refreshed
-            // whatever OpenSpecifyConfig returns.
-            OpenSpecifyConfig(strPath);
-            UpdateUserConfigToUI();
+            // Config.pfd holds the built-in defaults; when it is refused or missing, those are loaded.
+            if (0 == OpenSpecifyConfig(strPath))
+                UpdateUserConfigToUI();
+            else
+                LoadDefaultConfig();
             CircuitTypeParamDisplay(m_i16SensorMode, m_byCircuitType);
 
             HandleLcpDaValue();
