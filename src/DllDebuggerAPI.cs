@@ -123,8 +123,8 @@ class DllDebuggerAPI
                 _dwDevStatus = 4;
                 break;
             case E_GPL32_DOWNLOADER_CALLBACK_PARAM_TYPE.eGPL32_DOWNLOADER_CALLBACK_DONE_TASK_STEP:
-                // Truncated to 16 bits, e.g. 70000 steps is stored as 4464.
-                _sCurrentStepCnt = (ushort)pParam.sParam.dwParam;
+                // Kept whole like the total, e.g. 70000 steps is stored as 70000.
+                _sCurrentStepCnt = (int)pParam.sParam.dwParam;
                 _dwDevStatus = 2;
                 break;
             case E_GPL32_DOWNLOADER_CALLBACK_PARAM_TYPE.eGPL32_DOWNLOADER_CALLBACK_END_TASK:

@@ -105,9 +105,9 @@ namespace FT8101Debugger
         //创建CSV文件
         public CSVHelper(string fileName, string[] columnHeaders)
         {
-            // The header is written and the stream closed here. Each export reopens the file in
-            // append mode, so rows follow the header.
-            FileStream fileStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            // The file is started afresh with the header, and the stream closed here. Each export
+            // reopens the file in append mode, so rows follow the header.
+            FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
             StreamWriter writer0 = new StreamWriter(fileStream);
             var firstLine = String.Join(",", columnHeaders);
             writer0.WriteLine(firstLine);

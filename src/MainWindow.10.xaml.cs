@@ -323,8 +323,10 @@ namespace FT8101Debugger
 
 
 
-                // There is no timeout. The method returns only once m_wRunningSpeed reads zero,
-                // and that relies on the read thread restored just above still updating it.
+                // The wait ends once m_wRunningSpeed reads zero, which relies on the read thread
+                // restored just above still updating it. After 10 s without a zero reading the
+                // stop is reported as failed.
+                int iWaitCnt = 0;
                 while (m_wRunningSpeed != 0x00)
                 {
                     Thread.Sleep(20);
@@ -337,6 +339,11 @@ namespace FT8101Debugger
                         break;
                         #endregion
 
+                    }
+                    if (++iWaitCnt >= 500)
+                    {
+                        System.Windows.MessageBox.Show("stop motor fail.");
+                        return (int)E_CMD_OP_STATE.FT8215_CMD_FAIL;
                     }
                 }
                 Thread.Sleep(50);
@@ -369,7 +376,7 @@ namespace FT8101Debugger
             // The loop makes up to three reads of the 64-byte status buffer. Any status other than
             // LB_COMM_SUCCESS ends the loop early. On the second pass with LB_COMM_SUCCESS the
             // address is rescanned, and if that also reports LB_COMM_SUCCESS the method returns
-            // without stopping.
+            // a failure without stopping.
             for (iCnt = 0; iCnt < 3; iCnt++)
             {
                 iRtnVal = DllDebuggerAPI.DLL_GPLB32DownloaderGetNandID(strDevSn, dwReadLenTmp, ref sNandId, 1);
@@ -394,7 +401,7 @@ namespace FT8101Debugger
                         }
                         if (m_byCommunicationStatus == (byte)LBCOMM_ERR_CODE.LB_COMM_SUCCESS)
                         {
-                            return iRtnVal;
+                            return (int)E_CMD_OP_STATE.FT8215_CMD_FAIL;
                         }
                     }
                 }
@@ -419,13 +426,13 @@ namespace FT8101Debugger
 
                 byte byTsSelTmp = m_sMotorParamCfg.m_sOhterCfg.bySpdCtrlMd;
                 // The motor is stopped from here only in HALLA mode. In any other mode the user is
-                // told to stop it and the method returns.
+                // told to stop it and the method returns a failure, so the caller goes no further.
                 bIsEnabled = byTsSelTmp != (byte)SPD_CTRL_MD.HALLA;
                 if (bIsEnabled)
                 {
                     System.Windows.MessageBoxResult ret1 = System.Windows.MessageBox.Show("Please stop motor first and try again.", "Warning",
                                MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
-                    return iRtnVal;
+                    return (int)E_CMD_OP_STATE.FT8215_CMD_FAIL;
                 }
 
                 // The on/off test skips the confirmation, and the stop runs straight away.
@@ -437,7 +444,7 @@ namespace FT8101Debugger
                     bIsEnabled = ret1 == MessageBoxResult.Cancel;
                     if (bIsEnabled)
                     {
-                        return iRtnVal;
+                        return (int)E_CMD_OP_STATE.FT8215_CMD_FAIL;
                     }
                 }
                 iRtnVal = (int)M_ERR_CODE.M_SUCCESS;
@@ -763,10 +770,9 @@ namespace FT8101Debugger
             #region MortorSpeedInfo
             ushort wFreqTmp = m_sMotorParamCfg.m_sFocParamCfg.wFreqBase;
             byte bySmape = m_sMotorParamCfg.m_sMotorParamHwCfg.byJiDuiShu;
-            // wFreqTmp and bySmape are promoted to int, so the division truncates before the float
-            // conversion. 60*100/4 gives 1500, but 60*100/7 gives 857, not 857.14. A byJiDuiShu of
-            // 0 throws DivideByZeroException.
-            float fPoleVal = (float)((60 * wFreqTmp) / bySmape);
+            // The division is done in float, so 60*100/4 gives 1500 and 60*100/7 gives 857.14. A
+            // byJiDuiShu of 0 gives infinity.
+            float fPoleVal = (float)((60f * wFreqTmp) / bySmape);
             m_fMotorSpeedBase = (float)((fPoleVal));
             #endregion
 

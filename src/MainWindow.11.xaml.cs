@@ -256,10 +256,9 @@ namespace FT8101Debugger
 
             byte jidushu = m_sMotorParamCfg.m_sMotorParamHwCfg.byJiDuiShu;
 
-            // This is integer division: 60 * freqbase and jidushu are both integers, so the
-            // fraction is dropped before the float store (1000 Hz and 7 pole pairs give 8571, not
-            // 8571.43). A jidushu of 0 throws DivideByZeroException.
-            float speedbase = 60 * freqbase / jidushu;
+            // The same float division as CacluCurrenAndSpeedBase, so 1000 Hz and 7 pole pairs
+            // give 8571.43. A jidushu of 0 gives infinity.
+            float speedbase = 60f * freqbase / jidushu;
             m_fMotorSpeedBase = speedbase;
             float losspd = m_sMotorParamCfg.m_sProtectCfg.wLockMinSpeed / m_fMotorSpeedBase;
 
@@ -856,7 +855,7 @@ namespace FT8101Debugger
                 wPwmMaxVal = (UInt16)(4095 * (Imax_q / 16384.0));
                 if (wPwmMaxVal > 4095)
                     wPwmMaxVal = 4095;
-                wPwmMinVal = (UInt16)(4094 * (Imin_q / 16384.0));
+                wPwmMinVal = (UInt16)(4095 * (Imin_q / 16384.0));
                 if (wPwmMinVal > 2047)
                     wPwmMinVal = 2047;
             }

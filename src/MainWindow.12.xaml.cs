@@ -185,7 +185,7 @@ namespace FT8101Debugger
                     m_bStartFlag = false;
                     // If the read timer is still running when the off phase begins, no verdict was
                     // reached during the on phase. The speed and elapsed time at that moment are
-                    // then logged.
+                    // then logged as a FAIL, like the cycle count below.
                     if (readTimer.IsEnabled)
                     {
                         readTimer.Stop();
@@ -193,6 +193,8 @@ namespace FT8101Debugger
                         TimeSpan ts3 = tNow1.Subtract(dtBeginOnTestTime);
                         double dSpeed2 = m_wRunningSpeed / 32767f * m_fMotorSpeedBase;
                         dSpeed2 = Math.Round(dSpeed2, 2);
+                        m_OnOffTestRecordS.strStatus = "FAIL";
+                        m_OnOffTestRecordS.byPassStatus = 0x00;
                         m_OnOffTestRecordS.dtBeginTime = dtBeginOnTestTime;
                         m_OnOffTestRecordS.dtEndTime = tNow1;
                         m_OnOffTestRecordS.dCurSpeed = dSpeed2;

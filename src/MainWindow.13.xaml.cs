@@ -685,8 +685,8 @@ namespace FT8101Debugger
         public int ReadRegister()
         {
             int iResult = 0;
-            // Polling is paused while this method drives the adapter. Only the paths that call
-            // RestoreReadThread below resume it.
+            // Polling is paused while this method drives the adapter, and every return below
+            // resumes it.
             SurspendReadThread();
             // The status bar is rebuilt on every read, and the later updates rely on the item
             // order fixed here.
@@ -763,6 +763,7 @@ namespace FT8101Debugger
 
             if (!blRets)                                        //设置GPLB读寄存器，端口和属性
             {
+                RestoreReadThread();
                 iResult = 2;
                 return iResult;
             }
@@ -771,7 +772,7 @@ namespace FT8101Debugger
                 // Up to three passes. Any nonzero pass-through or comm status result returns at
                 // once. The loop ends as soon as m_byCommunicationStatus is not 1. On the second
                 // pass with status 1 the I2C address is rescanned. If the status is still 1
-                // afterwards, 0 is returned before any register value is copied.
+                // afterwards, a failure is returned before any register value is copied.
                 for (i = 0; i < 3; i++)
                 {
                     iResult = DllDebuggerAPI.DLL_GPLB32CmdPassThrough(0, ref sPreReg);//读取
@@ -799,12 +800,14 @@ namespace FT8101Debugger
 
                             if (iResult != 0)
                             {
+                                RestoreReadThread();
                                 MessageBox.Show("usb communication fail.");
                                 return iResult;
                             }
                             if (m_byCommunicationStatus == 1)
                             {
-                                return iResult;
+                                RestoreReadThread();
+                                return (int)E_CMD_OP_STATE.FT8215_CMD_FAIL;
                             }
                         }
                     }
@@ -868,15 +871,19 @@ namespace FT8101Debugger
                 blRets = DllDebuggerAPI.DLL_GPLB32SetOptType(byPortNum, byPortSet);
                 if (!blRets)
                 {
+                    RestoreReadThread();
                     iResult = 2;
                     return iResult;
                 }
                 else
                 {
                     iResult = DllDebuggerAPI.DLL_GPLB32CmdPassThrough(0, ref sPreCcfgReg);
-                    // This return skips the status bar completion and RestoreReadThread.
+                    // This return skips the status bar completion.
                     if (iResult != 0)
+                    {
+                        RestoreReadThread();
                         return iResult;
+                    }
 
 
                     // The extra bytes go after the 35 main registers, at index i + 35 in both

@@ -740,7 +740,6 @@ namespace FT8101Debugger
             comboBox_FocDebug34.SelectedIndex = m_sMotorParamCfg.m_sUserStatusInfoCfg.byFDS1;
 
             byte tmpvalue = m_sMotorParamCfg.m_sUserStatusInfoCfg.bySlaveId;
-            tmpvalue = 0;
 
             string tmpStr = String.Format("0x{0:X2}", tmpvalue);
             this.textBox_SlvID.Text = tmpStr;

@@ -229,7 +229,7 @@ namespace FT8101Debugger
             {
                 float sVal = float.Parse(s);
 
-                if (sVal > fMaxVal)
+                if (sVal < 0 || sVal > fMaxVal)
                 {
                     MessageBox.Show("invalid value, please input float data between 0.0 and " + fMaxVal.ToString());
                     bGoon = 1;
@@ -669,13 +669,11 @@ namespace FT8101Debugger
                 }
                 else if (pt.X > second.X && pt.X < third.X) 
                 {
-                    // Both lengths are straight-line segment lengths, one in screen units and one
-                    // in data units. Their ratio scales the pointer's horizontal offset from the
-                    // segment start into a data X. Y is then read off the data segment at that X.
-                    double real_distance = Math.Sqrt(Math.Pow(third.X - second.X, 2) + Math.Pow(third.Y - second.Y, 2));
-                    double old_distance = Math.Sqrt(
-                        Math.Pow(m_hallLaCurveDataSource[i + 1].X - m_hallLaCurveDataSource[i].X, 2) 
-                        + Math.Pow(m_hallLaCurveDataSource[i + 1].Y - m_hallLaCurveDataSource[i].Y, 2));
+                    // Both lengths are the segment's X spans, one in screen units and one in data
+                    // units. Their ratio scales the pointer's horizontal offset from the segment
+                    // start into a data X. Y is then read off the data segment at that X.
+                    double real_distance = third.X - second.X;
+                    double old_distance = m_hallLaCurveDataSource[i + 1].X - m_hallLaCurveDataSource[i].X;
 
                     valX = ((pt.X - second.X) / real_distance) * old_distance;
                     valX += m_hallLaCurveDataSource[i].X;

@@ -145,7 +145,8 @@ namespace FT8101Debugger
 
             //Turn off Read-thread
             const byte WriteOpt = 1;
-            // Register writes start only after the read thread is suspended.
+            // Register writes start only after the read thread is suspended, and every return below
+            // resumes it.
             SurspendReadThread();
 
             //Start Write-Thread
@@ -161,7 +162,10 @@ namespace FT8101Debugger
                     m_DevList.ElementAt(i).DevWorkState = CDevListItemData.WORKER_STATE.WS_READY;
 
                 if (m_DevList.ElementAt(i).DevWorkState != CDevListItemData.WORKER_STATE.WS_READY)
+                {
+                    RestoreReadThread();
                     return (int)E_RES_TYPE.eRES_DEBUGGING;
+                }
 
                 m_dwOkFailFlag = 0;
                 dtBeginTime = DateTime.Now;
@@ -237,6 +241,7 @@ namespace FT8101Debugger
                         if (checkBox_EnNewOnOffTest.IsChecked == true)
                             continue;
 
+                        RestoreReadThread();
                         return nRes;
                     }
 
@@ -255,14 +260,16 @@ namespace FT8101Debugger
                                 else
                                     MessageBox.Show(strMsg, "EDO Scan", MessageBoxButton.OK);
 
+                                RestoreReadThread();
                                 return nRes;
                             }
 
                             if (m_byCommunicationStatus == (byte)E_COMM_ST.IIC_SCL_L_SDA_H_TIME_OUT) //can't communicate with processor, display err msg
                             {
-                                // Returns with the scan's result and skips the rest of the write
-                                // and the worker start.
-                                return nRes;
+                                // The scan has shown its message; this returns a failure and
+                                // skips the rest of the write and the worker start.
+                                RestoreReadThread();
+                                return (int)E_CMD_OP_STATE.FT8215_CMD_FAIL;
                             }
                         }
 
@@ -357,12 +364,15 @@ namespace FT8101Debugger
                     byOverrideEnVal = (byte)sPreCcfgReg.adwRegVal[0];
                     sPreCcfgReg.adwRegVal[0] = (uint)(byOverrideEnVal & 0xfe);
 
-                    nRes = DllDebuggerAPI.DLL_FT8215CmdPassThrough(WriteOpt, ref sPreCcfgReg);
+                    // A failed read is not written back; it takes the failure path below.
+                    if (nRes == (int)E_RES_TYPE.eRES_OK)
+                        nRes = DllDebuggerAPI.DLL_FT8215CmdPassThrough(WriteOpt, ref sPreCcfgReg);
                     if (nRes != (int)E_RES_TYPE.eRES_OK)
                     {
                         // A failure here returns before the worker and the animations start, so
                         // the progress bar stays at 90%.
                         MessageBox.Show("clear override fail..");
+                        RestoreReadThread();
                         return (int)E_CMD_OP_STATE.FT8215_CMD_FAIL;
                     }
                 }
@@ -418,6 +428,7 @@ namespace FT8101Debugger
             }
 
             // A break inside the loop ends here with the failing result code.
+            RestoreReadThread();
             return nRes;
         }
         
@@ -604,27 +615,38 @@ namespace FT8101Debugger
             m_eBtnOptType = E_BtnOptType.eBtn_OPT_ON_OFF_TEST;
 
             string strStartDutyVal = textBox_StartDuty.Text;
-            // Convert.ToByte throws for non-numeric text or values outside 0..255. Start/stop
-            // durations are whole seconds, so 255 s at most.
-            byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
-            m_sMotorParamCfg.m_sOnOffTestCfg.byStartDuty = byStartDutyVal;
+            UInt16 wStartDutyVal = 0;
+            try
+            {
+                // Convert.ToByte throws for non-numeric text or values outside 0..255. Start/stop
+                // durations are whole seconds, so 255 s at most.
+                byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
+                m_sMotorParamCfg.m_sOnOffTestCfg.byStartDuty = byStartDutyVal;
 
-            strStartDutyVal = textBox_StopDuty.Text;
-            byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
-            m_sMotorParamCfg.m_sOnOffTestCfg.byStopDuty = byStartDutyVal;
+                strStartDutyVal = textBox_StopDuty.Text;
+                byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
+                m_sMotorParamCfg.m_sOnOffTestCfg.byStopDuty = byStartDutyVal;
 
-            strStartDutyVal = textBox_StartDurationTime.Text;
-            byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
-            m_sMotorParamCfg.m_sOnOffTestCfg.byStartDuration = byStartDutyVal;
+                strStartDutyVal = textBox_StartDurationTime.Text;
+                byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
+                m_sMotorParamCfg.m_sOnOffTestCfg.byStartDuration = byStartDutyVal;
 
-            strStartDutyVal = textBox_StopDurationTime.Text;
-            byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
-            m_sMotorParamCfg.m_sOnOffTestCfg.byStopDuration = byStartDutyVal;
+                strStartDutyVal = textBox_StopDurationTime.Text;
+                byStartDutyVal = Convert.ToByte(strStartDutyVal, 10);
+                m_sMotorParamCfg.m_sOnOffTestCfg.byStopDuration = byStartDutyVal;
 
-            strStartDutyVal = textBox_TotalOnOffCnt.Text;
-            // Total cycle count is limited to 0..65535 by UInt16.
-            UInt16 wStartDutyVal = Convert.ToUInt16(strStartDutyVal, 10);
-            m_sMotorParamCfg.m_sOnOffTestCfg.wTotalSetCnt = wStartDutyVal;
+                strStartDutyVal = textBox_TotalOnOffCnt.Text;
+                // Total cycle count is limited to 0..65535 by UInt16.
+                wStartDutyVal = Convert.ToUInt16(strStartDutyVal, 10);
+                m_sMotorParamCfg.m_sOnOffTestCfg.wTotalSetCnt = wStartDutyVal;
+            }
+            catch (Exception)
+            {
+                // A bad entry starts no test, and the controls come back.
+                MessageBox.Show("invalid value, please input decimal integer between 0 and 255 (total count: 0 to 65535).");
+                HandleOnoffDisplay(true);
+                return;
+            }
 
             m_sMotorParamCfg.m_sOnOffTestCfg.wExecutedCnt = 0;
             m_sMotorParamCfg.m_sOnOffTestCfg.wFailCnt = 0;
@@ -760,10 +782,10 @@ namespace FT8101Debugger
             string strDianZu = textBox_DianZu.Text;
             try
             {
-                // Values above 200 are rejected and negatives are not checked. float.Parse follows
-                // the current culture's decimal separator.
+                // Values below 0 or above 200 are rejected. float.Parse follows the current
+                // culture's decimal separator.
                 float fDianZu = float.Parse(strDianZu);
-                if(fDianZu > 200.0)
+                if(fDianZu < 0.0 || fDianZu > 200.0)
                 {
                     MessageBox.Show("invalid value, please input float between 0.0 and 200.00");
                     retStatus = 1;

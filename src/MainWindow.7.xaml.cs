@@ -196,8 +196,8 @@ namespace FT8101Debugger
             } 
 
             int retVal = 0;            
-            // The read thread is suspended before any adapter traffic. If StopMotorFlow fails, the
-            // thread is resumed before returning.
+            // The read thread is suspended before any adapter traffic, and every return below
+            // resumes it.
             SurspendReadThread();         
             retVal = StopMotorFlow(); 
             bRet = retVal != 0;
@@ -292,6 +292,7 @@ namespace FT8101Debugger
             bRet2 = DllDebuggerAPI.DLL_GPLB32SetOptType(byIntf, byBank);
             if (!bRet2)
             {
+                RestoreReadThread();
                 return;
             }
 
@@ -307,6 +308,7 @@ namespace FT8101Debugger
             if (iErrCode != 0)
             {
                 MessageBox.Show("read bflash Fail...");
+                RestoreReadThread();
                 return;
             }
             // Mode 1 fills the W array and mode 2 fills the R array. Any other value skips the
@@ -361,6 +363,7 @@ namespace FT8101Debugger
             if (iErrCode != 0)
             {
                 MessageBox.Show("chip erase flash Fail...");
+                RestoreReadThread();
                 return;
             }
             //WriteByteIntf
@@ -405,6 +408,7 @@ namespace FT8101Debugger
             if (iErrCode != 0)
             {
                 MessageBox.Show("write bkflash Fail...");
+                RestoreReadThread();
                 return;
             }
             //Read ByteIntf
@@ -441,6 +445,7 @@ namespace FT8101Debugger
             if (iErrCode != 0)
             {
                 MessageBox.Show("write cflash1 Fail...");
+                RestoreReadThread();
                 return;
             }
             //Write Cfglash, statement the real_start[in cfglash] and real_size[in cfglash]
@@ -465,6 +470,7 @@ namespace FT8101Debugger
             if (iErrCode != 0)
             {
                 MessageBox.Show("write cflash2 Fail...");
+                RestoreReadThread();
                 return;
             }
             //End cflash and cfglash
@@ -511,6 +517,7 @@ namespace FT8101Debugger
             if (iErrCode != 0)
             {
                 MessageBox.Show("read efuse fail");
+                RestoreReadThread();
                 return;
             }
             // A nonzero result from CompreCrcVal means the checksum did not match. The flag set
@@ -553,6 +560,7 @@ namespace FT8101Debugger
             {
                 Downloadtimer.Start();
             }
+            RestoreReadThread();
         }
 
         /// <summary>

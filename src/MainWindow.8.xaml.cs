@@ -563,10 +563,10 @@ namespace FT8101Debugger
             }
             catch (Exception exMsg)
             {
-                // After an exception the messages are shown and the method still returns true;
-                // only an explicit false from the DLL leads to false.
+                // An exception is shown and, like an explicit false from the DLL, leads to false.
                 System.Windows.MessageBox.Show(exMsg.Message);
                 System.Windows.MessageBox.Show("load dll failed.");
+                return false;
             }
             return true;
         }
@@ -728,16 +728,17 @@ namespace FT8101Debugger
                         pszDevSN.Append("fail");
                     }
 
+                    //HUB序列物理 port
+                    // Looked up before the serial is listed, so a failure leaves the lists in step.
+                    DllDebuggerAPI.S_DevMapInfo ustInfo = new DllDebuggerAPI.S_DevMapInfo();
+                    if (!DllDebuggerAPI.DLL_GPDwnLibGetUSBPortInfoByIdx(i, ref ustInfo))
+                        return false;
+
                     newItem.DevWorkState = CDevListItemData.WORKER_STATE.WS_READY;
                     arrDeviceSN.Add(pszDevSN.ToString());
                     newItem.m_strDevSN = pszDevSN.ToString();
 
                     m_DevList.Add(newItem);
-
-                    //HUB序列物理 port
-                    DllDebuggerAPI.S_DevMapInfo ustInfo = new DllDebuggerAPI.S_DevMapInfo();
-                    if (!DllDebuggerAPI.DLL_GPDwnLibGetUSBPortInfoByIdx(i, ref ustInfo))
-                        return false;
 
                     arrPortMapInfo.Add(ustInfo);
 

@@ -215,8 +215,8 @@ namespace FT8101Debugger
             sStatRead.adwRegVal = new UInt32[32*12];
             ClearStatusReg();
             int ck = 0;
-            // Ends only on cancellation (-1) or a failed read (1). Exceptions are swallowed and
-            // the loop continues.
+            // Ends on cancellation (-1) or a failed read (1). An exception ends the worker too, and
+            // CompleteWork shows it.
             while (true)
             {
                 OutputDebugString("While true\r\n");
@@ -401,8 +401,9 @@ namespace FT8101Debugger
                         m_byPreFaultCode = m_byFaultStatus;
                     }
                 }
-                catch (Exception exp)
+                catch (Exception)
                 {
+                    throw;
                 }
                 finally { }
             }

@@ -55,12 +55,14 @@ namespace FT8101Debugger
             int nResult;
             OutputDebugString("38");
 
-            // Any nonzero StopMotorFlow result aborts before the status bar is touched.
+            // Any nonzero StopMotorFlow result aborts before the status bar is touched. Every
+            // return below resumes the read thread suspended here.
             SurspendReadThread();
             nResult = StopMotorFlow();
             isEnable = (nResult!=0);
             if (isEnable)
             {
+                RestoreReadThread();
                 return ;
             }
 
@@ -165,6 +167,7 @@ namespace FT8101Debugger
             bResult = DllDebuggerAPI.DLL_GPLB32SetOptType(byAfeMode, byOptType);
             if (!bResult)
             {
+                MessageBox.Show("read bflash Fail...");
                 nResult = 2;
             }
             else
@@ -183,6 +186,7 @@ namespace FT8101Debugger
                 if (nResult != 0)
                 {
                     MessageBox.Show("read bflash Fail...");
+                    RestoreReadThread();
                     return;
                 }
                 // Mode 1 patches the write buffer, mode 2 the buffer loaded by DoOpenOperation;
@@ -208,6 +212,7 @@ namespace FT8101Debugger
                 if (nResult != 0)
                 {
                     MessageBox.Show("read efuse fail");
+                    RestoreReadThread();
                     return;
                 }
 
@@ -220,6 +225,7 @@ namespace FT8101Debugger
                     m_wDownloadFlag = 2;
                     if (!Downloadtimer.IsEnabled)
                         Downloadtimer.Start();
+                    RestoreReadThread();
                     return ;
                 }
 
@@ -261,6 +267,7 @@ namespace FT8101Debugger
                    Downloadtimer.Start();
 
             }
+            RestoreReadThread();
 
 
 
@@ -713,19 +720,22 @@ namespace FT8101Debugger
 
                 try
                 {
-                    FileStream fileStream = new FileStream(strFilePathName, System.IO.FileMode.OpenOrCreate);
-                    BinaryWriter streamWriter = new BinaryWriter(fileStream);
                     if (pbyDataBuf == null)
                     {
                         MessageBox.Show("write buffer invalid.");
                         return 1;
                     }
+                    // Create truncates an older, longer file, and using closes the file on any
+                    // exception.
+                    using (FileStream fileStream = new FileStream(strFilePathName, System.IO.FileMode.Create))
+                    {
+                        BinaryWriter streamWriter = new BinaryWriter(fileStream);
 
+                        streamWriter.Write(pbyDataBuf);
 
-                    streamWriter.Write(pbyDataBuf);
-
-                    streamWriter.Close();
-                    fileStream.Close();
+                        streamWriter.Close();
+                        fileStream.Close();
+                    }
                     nResult = 0;
                 }
                 catch (Exception ex)
@@ -744,22 +754,24 @@ namespace FT8101Debugger
 
                 {
 
-                    FileStream fileStream = new FileStream(strFilePathName, System.IO.FileMode.Open);
-                    BinaryReader streamReader = new BinaryReader(fileStream);
-
-                    if (fileStream.Length == 1280)
+                    using (FileStream fileStream = new FileStream(strFilePathName, System.IO.FileMode.Open))
                     {
+                        BinaryReader streamReader = new BinaryReader(fileStream);
 
-                        // The caller's array is filled in place, so it must hold at least 1280
-                        // bytes.
-                        byte[] pbyReadBuf = pbyDataBuf; //这里不能配置这个空间
-                        int nReadLen = streamReader.Read(pbyReadBuf, 0, (int)fileStream.Length);
-                        nResult = 0;
+                        if (fileStream.Length == 1280)
+                        {
+
+                            // The caller's array is filled in place, so it must hold at least 1280
+                            // bytes.
+                            byte[] pbyReadBuf = pbyDataBuf; //这里不能配置这个空间
+                            int nReadLen = streamReader.Read(pbyReadBuf, 0, (int)fileStream.Length);
+                            nResult = 0;
+                        }
+                        else
+                            nResult = 2;
+                        streamReader.Close();
+                        fileStream.Close();
                     }
-                    else
-                        nResult = 2;
-                    streamReader.Close();
-                    fileStream.Close();
 
 
                 }

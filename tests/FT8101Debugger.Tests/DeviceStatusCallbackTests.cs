@@ -22,9 +22,9 @@ namespace FT8101Debugger.Tests
             Assert.Equal(1280, DllDebuggerAPI._sTotalStepCnt);
             Assert.Equal(4u, DllDebuggerAPI._dwDevStatus);
 
-            // the current step keeps 16 bits only
+            // the current step is kept whole, like the total
             Raise(E_GPL32_DOWNLOADER_CALLBACK_PARAM_TYPE.eGPL32_DOWNLOADER_CALLBACK_DONE_TASK_STEP, 70000);
-            Assert.Equal(4464, DllDebuggerAPI._sCurrentStepCnt);
+            Assert.Equal(70000, DllDebuggerAPI._sCurrentStepCnt);
             Assert.Equal(2u, DllDebuggerAPI._dwDevStatus);
 
             Raise(E_GPL32_DOWNLOADER_CALLBACK_PARAM_TYPE.eGPL32_DOWNLOADER_CALLBACK_TEXT_CHANGED, 0, "writing efuse");

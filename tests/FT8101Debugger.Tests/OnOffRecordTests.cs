@@ -49,5 +49,21 @@ namespace FT8101Debugger.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ErrorLogStartsAfreshWithItsHeader()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+            try
+            {
+                File.WriteAllText(file, "Time,ExeCnt,Desc,Fault Code\r\n01/02 03:04:05,7,Communication fail,3\r\n");
+                new CSVHelper(file, new[] { "Time", "ExeCnt", "Desc", "Fault Code" });
+                Assert.Equal(new[] { "Time,ExeCnt,Desc,Fault Code" }, File.ReadAllLines(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
