@@ -136,6 +136,6 @@ namespace FT8101Debugger
 
 namespace ctrlsLib
 {
-    // The same chart under the name MainWindow.13.xaml.cs uses.
+    // The same chart under the name MainWindow.SpeedInputsAndReadRegister.cs uses.
     public class DrawPolyLine : FT8101Debugger.DrawPolyLine { }
 }

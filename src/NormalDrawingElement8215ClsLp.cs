@@ -9,7 +9,7 @@ namespace FT8101Debugger
     /// <summary>
     /// Control-mode curve of gridCLCurve: output (Y) over input duty (X, 0..100). The caller
     /// fills the tables after adding the element, so everything is read in OnRender. The plot
-    /// bounds are the pixels gridCLCurve_MouseMove (MainWindow.13.xaml.cs) reads back.
+    /// bounds are the pixels gridCLCurve_MouseMove (MainWindow.SpeedInputsAndReadRegister.cs) reads back.
     /// </summary>
     public class NormalDrawingElement8215ClsLp : FrameworkElement
     {
