@@ -117,14 +117,14 @@ namespace FT8101Debugger
             UInt16 wMaxSpeed_1 = (UInt16)(wMaxSpeedDuty - wLeftMaxSpeed);
             float fTagetSpeed = float.Parse(textBox_MaxSpeed.Text);
 
-            byte bySpdCtrlMd = (byte)m_sMotorParamCfg.m_sOhterCfg.bySpdCtrlMd;//选择恒速还是定速
+            byte bySpdCtrlMd = m_sMotorParamCfg.m_sOhterCfg.bySpdCtrlMd;//选择恒速还是定速
 
             // ---数据赋值
-            pDraw.SetCtrlCurveParam((uint)byCurveEnSpd, (uint)byPwmX98En,
-                                    (uint)byPwmRevEn, (float)fXMax, (float)fXMax98);//把一些控制变量进行赋值
+            pDraw.SetCtrlCurveParam(byCurveEnSpd, byPwmX98En,
+                                    byPwmRevEn, (float)fXMax, (float)fXMax98);//把一些控制变量进行赋值
             // The speed control mode byte is widened to uint and then to int to match the
             // parameter type.
-            pDraw.InitEfuseBuffer((uint)byPwmOffDis, (uint)byControlMode, (int)(uint)bySpdCtrlMd);
+            pDraw.InitEfuseBuffer(byPwmOffDis, byControlMode, (int)(uint)bySpdCtrlMd);
             pDraw.SetFlY(fTagetSpeed);
           
             // ---图像曲线数据存储
@@ -181,38 +181,38 @@ namespace FT8101Debugger
                         pDraw.m_fTableCurvesRPM[0] = fMaxSpeedVol;
                         if (byPwmX98En == 0)
                         {                           
-                            pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXMax);
+                            pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXMax;
                             pDraw.m_fTableCurvesRPM[1] = fMaxSpeedVol;
 
                             // Points 2 and 3 share the duty value 100 - XOn. This forms the
                             // vertical drop from fMinSpeedVol to 0.
-                            pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn);
+                            pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn;
                             pDraw.m_fTableCurvesRPM[2] = fMinSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
-                            pDraw.m_fTableCurvesRPM[3] = (float)0;
+                            pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
+                            pDraw.m_fTableCurvesRPM[3] = 0;
 
-                            pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - 0);
-                            pDraw.m_fTableCurvesRPM[4] = (float)0;
+                            pDraw.m_fTableCurveDuty[4] = fXMaxChange - 0;
+                            pDraw.m_fTableCurvesRPM[4] = 0;
                         }
                         else
                         {
                             // With the 98% option, the first mirrored ramp point sits at 100 - 98
                             // = 2.
-                            pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXMax98);
+                            pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXMax98;
                             pDraw.m_fTableCurvesRPM[1] = fMaxSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXMax);
+                            pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXMax;
                             pDraw.m_fTableCurvesRPM[2] = fMaxSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                            pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
                             pDraw.m_fTableCurvesRPM[3] = fMinSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
-                            pDraw.m_fTableCurvesRPM[4] = (float)0;
+                            pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
+                            pDraw.m_fTableCurvesRPM[4] = 0;
 
-                            pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - 0);
-                            pDraw.m_fTableCurvesRPM[5] = (float)0;
+                            pDraw.m_fTableCurveDuty[5] = fXMaxChange - 0;
+                            pDraw.m_fTableCurvesRPM[5] = 0;
                         }
                     }
                 }
@@ -256,27 +256,27 @@ namespace FT8101Debugger
                         pDraw.m_fTableCurvesRPM[0] = fMaxSpeedVol;
                         if (byPwmX98En == 0)
                         { 
-                            pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXMax);
+                            pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXMax;
                             pDraw.m_fTableCurvesRPM[1] = fMaxSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn);
+                            pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn;
                             pDraw.m_fTableCurvesRPM[2] = fMinSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - 0);
+                            pDraw.m_fTableCurveDuty[3] = fXMaxChange - 0;
                             pDraw.m_fTableCurvesRPM[3] = fMinSpeedVol;
                         }
                         else
                         {
-                            pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXMax98);
+                            pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXMax98;
                             pDraw.m_fTableCurvesRPM[1] = fMaxSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXMax);
+                            pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXMax;
                             pDraw.m_fTableCurvesRPM[2] = fMaxSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                            pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
                             pDraw.m_fTableCurvesRPM[3] = fMinSpeedVol;
 
-                            pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - 0);
+                            pDraw.m_fTableCurveDuty[4] = fXMaxChange - 0;
                             pDraw.m_fTableCurvesRPM[4] = fMinSpeedVol;
                         }
                     }
@@ -327,7 +327,7 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 // Points 1 and 2 share the duty value XOn0. This forms a vertical
                                 // drop from the maximum to the minimum.
@@ -335,25 +335,25 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax98;
 
                                 // Only the curve-enabled, 98% current path ends at fYMax_1 (1.1 ×
                                 // fMaxCurrent while byYMaxSel is 0). All other current paths end
@@ -381,37 +381,37 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[6] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[6] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[7] = fYMax_1;
                                 if (byPwmRevEn == 0)
@@ -436,25 +436,25 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
@@ -476,31 +476,31 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
@@ -528,31 +528,31 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
@@ -574,37 +574,37 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[6] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[6] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[7] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
@@ -629,25 +629,25 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
@@ -669,31 +669,31 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxCurrent;
                                 if (byPwmRevEn == 0)
@@ -711,7 +711,7 @@ namespace FT8101Debugger
                     UInt16 wGain_MaxSpeed1 = (UInt16)(fMaxCurrent * 0.2);
                     // The stop-axis top is fMaxCurrent plus a truncated 20%. For example, 10 gives
                     // 10 + 2 = 12, and 7.5 gives 7.5 + 1 = 8.5 because 1.5 truncates to 1.
-                    pDraw.fStopVLowVRangeMax = (float)(fMaxCurrent + wGain_MaxSpeed1);
+                    pDraw.fStopVLowVRangeMax = fMaxCurrent + wGain_MaxSpeed1;
                 }
                 //10P3_X YMAX_SEL  输出f012之函数
                 else if (byControlMode == 0x03)
@@ -736,31 +736,31 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -782,37 +782,37 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[6] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[6] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[7] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -841,25 +841,25 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -881,31 +881,31 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -936,31 +936,31 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -982,37 +982,37 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[6] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[6] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[7] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -1037,25 +1037,25 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -1077,31 +1077,31 @@ namespace FT8101Debugger
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[4] = fMinPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
                                 pDraw.m_fTableCurvesRPM[5] = fMaxPower;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
                                 pDraw.m_fTableCurvesRPM[6] = fMaxPower;
                                 if (byPwmRevEn == 0)
@@ -1118,7 +1118,7 @@ namespace FT8101Debugger
 
                     UInt16 wGain_MaxSpeed1 = 1;
                     // The power stop-axis top is fMaxPower + 1. For example, 50 gives 51.
-                    pDraw.fStopVLowVRangeMax = (float)(fMaxPower + wGain_MaxSpeed1);
+                    pDraw.fStopVLowVRangeMax = fMaxPower + wGain_MaxSpeed1;
                 }
                 else
                 {
@@ -1132,41 +1132,41 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 7;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[2] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[2] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[3] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[3] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax98;
 
                                 // Only the curve-enabled, 98% speed path ends at wMaxSpeed_1, for
                                 // example 3187 for a wMaxSpeed of 3000. All other speed paths end
@@ -1181,47 +1181,47 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 8;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[6] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[6] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[6] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[6] = fXMaxChange - fXMax98;
 
                                 pDraw.m_fTableCurvesRPM[7] = wMaxSpeed_1;
                                 if (byPwmRevEn == 0)
@@ -1238,37 +1238,37 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 6;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[2] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[2] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[3] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[3] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMaxChange;
                                 else
@@ -1278,43 +1278,43 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 7;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[6] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[6] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMaxChange;
                                 else
@@ -1332,43 +1332,43 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 7;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[2] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[2] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[3] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[3] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax98;
 
-                                pDraw.m_fTableCurvesRPM[6] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[6] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMaxChange;
                                 else
@@ -1378,49 +1378,49 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 8;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[6] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[6] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMax98;
                                 else
-                                    pDraw.m_fTableCurveDuty[6] = (float)(fXMaxChange - fXMax98);
+                                    pDraw.m_fTableCurveDuty[6] = fXMaxChange - fXMax98;
 
-                                pDraw.m_fTableCurvesRPM[7] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[7] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[7] = fXMaxChange;
                                 else
@@ -1433,37 +1433,37 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 6;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[2] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[2] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
-                                pDraw.m_fTableCurvesRPM[3] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[3] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMaxChange;
                                 else
@@ -1473,43 +1473,43 @@ namespace FT8101Debugger
                             {
                                 nNeedModifyCurvePointCount = 7;
 
-                                pDraw.m_fTableCurvesRPM[0] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[0] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[0] = 0f;
                                 else
                                     pDraw.m_fTableCurveDuty[0] = fXMaxChange;
 
-                                pDraw.m_fTableCurvesRPM[1] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[1] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[1] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[1] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[1] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[2] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[2] = fXOn0;
                                 else
-                                    pDraw.m_fTableCurveDuty[2] = (float)(fXMaxChange - fXOn0);
+                                    pDraw.m_fTableCurveDuty[2] = fXMaxChange - fXOn0;
 
                                 pDraw.m_fTableCurvesRPM[3] = 0f;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[3] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[3] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[3] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[4] = (float)wMinSpeed;
+                                pDraw.m_fTableCurvesRPM[4] = wMinSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[4] = fXOn;
                                 else
-                                    pDraw.m_fTableCurveDuty[4] = (float)(fXMaxChange - fXOn);
+                                    pDraw.m_fTableCurveDuty[4] = fXMaxChange - fXOn;
 
-                                pDraw.m_fTableCurvesRPM[5] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[5] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[5] = fXMax;
                                 else
-                                    pDraw.m_fTableCurveDuty[5] = (float)(fXMaxChange - fXMax);
+                                    pDraw.m_fTableCurveDuty[5] = fXMaxChange - fXMax;
 
-                                pDraw.m_fTableCurvesRPM[6] = (float)wMaxSpeed;
+                                pDraw.m_fTableCurvesRPM[6] = wMaxSpeed;
                                 if (byPwmRevEn == 0)
                                     pDraw.m_fTableCurveDuty[6] = fXMaxChange;
                                 else
@@ -1525,7 +1525,7 @@ namespace FT8101Debugger
                     // The speed stop-axis top is wMaxSpeed plus a truncated eighth. For example,
                     // 3000 gives 3000 + 375 = 3375.
                     UInt16 wGain_MaxSpeed1 = (UInt16)(wMaxSpeed * 0.125);
-                    pDraw.fStopVLowVRangeMax = (float)(wMaxSpeed + wGain_MaxSpeed1);
+                    pDraw.fStopVLowVRangeMax = wMaxSpeed + wGain_MaxSpeed1;
                 }
             }
 
@@ -1536,7 +1536,7 @@ namespace FT8101Debugger
             // The whole array is copied, not just the nNeedModifyCurvePointCount entries. Slots
             // this call did not write keep the values the new element started with.
             // m_fTableCurvesRPM must be at least as long as m_fTableCurveDuty.
-            for (int nIndex = 0; nIndex < (int)(pDraw.m_fTableCurveDuty.Length); nIndex++)
+            for (int nIndex = 0; nIndex < pDraw.m_fTableCurveDuty.Length; nIndex++)
             {
                 m_fTableCurveXList.Add(pDraw.m_fTableCurveDuty[nIndex]);
                 m_fTableCurveYList.Add(pDraw.m_fTableCurvesRPM[nIndex]);

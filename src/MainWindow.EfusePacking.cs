@@ -202,7 +202,7 @@ namespace FT8101Debugger
             // The start current code keeps bits 9–13 of the current value, so it ranges 0–31
             // (0x1400 gives 10).
             UInt32 stacurrent_q = (stacurrent >> 9);
-            stacurrent_q = (UInt32)(stacurrent_q & 0x1f);
+            stacurrent_q = stacurrent_q & 0x1f;
             if (stacurrent_q > 31)
             {
                 stacurrent_q = 31;
@@ -484,7 +484,7 @@ namespace FT8101Debugger
             byte dkpVal = 0;
             if (dqkp_Q12 <= 64)
             {
-                dkpVal = (byte)0;
+                dkpVal = 0;
             }
             else if (dqkp_Q12 < 1024)
             {
@@ -492,7 +492,7 @@ namespace FT8101Debugger
             }
             else if (dqkp_Q12 == 1024)
             {
-                dkpVal = (byte)(16);
+                dkpVal = 16;
             }
             else if (dqkp_Q12 < 16384)
             {
@@ -500,7 +500,7 @@ namespace FT8101Debugger
             }
             else
             {
-                dkpVal = (byte)0x1F;
+                dkpVal = 0x1F;
             }
 
             float ki = m_sMotorParamCfg.m_sRunCfg.fDqKi;
@@ -532,7 +532,7 @@ namespace FT8101Debugger
             }
             else
             {
-                dkiVal = (byte)0x1f;
+                dkiVal = 0x1f;
             }
 
             byte limitSpeedSel = m_sMotorParamCfg.m_sHallParamCfg.byHallLimSel;
@@ -556,7 +556,7 @@ namespace FT8101Debugger
             byte wkpVal = 0;
             if (wKp_Q12 <= 64)
             {
-                wkpVal = (byte)0;
+                wkpVal = 0;
             }
             else if (wKp_Q12 < 1024)
             {
@@ -564,7 +564,7 @@ namespace FT8101Debugger
             }
             else if (wKp_Q12 == 1024)
             {
-                wkpVal = (byte)(16);
+                wkpVal = 16;
             }
             else if (wKp_Q12 < 16384)
             {
@@ -572,7 +572,7 @@ namespace FT8101Debugger
             }
             else
             {
-                wkpVal = (byte)0x1F;
+                wkpVal = 0x1F;
             }
 
             float ki_w = m_sMotorParamCfg.m_sRunCfg.fWKi;
@@ -601,7 +601,7 @@ namespace FT8101Debugger
             }
             else
             {
-                wkiVal = (byte)0x1F;
+                wkiVal = 0x1F;
             }
             // Only the low 3 bits of the speed Ki code fit here. Bits 3–4 go into the low 2 bits
             // of index + 21.
@@ -620,7 +620,7 @@ namespace FT8101Debugger
             // fits a byte. For example, a speedbase of 15000 with a limit of 6000 gives 102.
             if (maxSpdVol >= (UInt32)speedbase)
                 maxSpdVol = (UInt32)(speedbase - 1);
-            byte limitSpdRate = (byte)(256 * ((float)maxSpdVol / speedbase));
+            byte limitSpdRate = (byte)(256 * (maxSpdVol / speedbase));
             m_byEfuseArr[index + 22] = limitSpdRate;
 
             float fato_bw = m_sMotorParamCfg.m_sFocParamCfg.fAtoBw;
@@ -652,7 +652,7 @@ namespace FT8101Debugger
             }
             else
             {
-                ato_bw = (byte)0xff;
+                ato_bw = 0xff;
             }
 
             float c_filter_coef = (float)(cst_2PI * fato_bw * fato_bw * tsamp / freqbase);
@@ -681,7 +681,7 @@ namespace FT8101Debugger
             }
             else
             {
-                filterCoef = (byte)0xFF;
+                filterCoef = 0xFF;
             }
 
             m_byEfuseArr[index + 23] = ato_bw;
@@ -716,7 +716,7 @@ namespace FT8101Debugger
             }
             else
             {
-                ebwVal = (byte)0xFF;
+                ebwVal = 0xFF;
             }
 
             if (Gwebv1_2_q < 1)
@@ -741,7 +741,7 @@ namespace FT8101Debugger
             }
             else
             {
-                ebwV1_2 = (byte)0xFF;
+                ebwV1_2 = 0xFF;
             }
             byte hallLA625 = m_sMotorParamCfg.m_sHallLAMfpCfg.byHallLA625;
             byte hallLA750 = m_sMotorParamCfg.m_sHallLAMfpCfg.byHallLA750;
@@ -1021,7 +1021,7 @@ namespace FT8101Debugger
             }
             else
             {
-                dratio_L = (byte)(31);
+                dratio_L = 31;
             }
 
             if (qRatio <= 240)
@@ -1034,7 +1034,7 @@ namespace FT8101Debugger
             }
             else
             {
-                dratio_H = (byte)(31);
+                dratio_H = 31;
             }
             // harzhi keeps bits 7 and up of the decouple ratio, but only its low 5 bits are packed
             // below.

@@ -113,7 +113,7 @@ namespace FT8101Debugger
 
             byte bsrcIndex = 0;
 
-            wCrc16Value = (ushort)waEncodeMtpValue;
+            wCrc16Value = waEncodeMtpValue;
             string strCrcIntValue = string.Format("0x{0:X4}", wCrc16Value);
             string strFileName = textBox_CodeFile.Text;
             if (strFileName.Length > 0)
@@ -288,7 +288,7 @@ namespace FT8101Debugger
             byte x_Max = (byte)sld.Value;
 
             m_sMotorParamCfg.m_sTargetSpdCurve.byX_Max = x_Max;
-            HandleTxtBlkCurveDisplay(textBlock_XMax, (ushort)x_Max, 50, 64, true);
+            HandleTxtBlkCurveDisplay(textBlock_XMax, x_Max, 50, 64, true);
         }
 
         private void slider_XON0_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -308,10 +308,10 @@ namespace FT8101Debugger
         private int HandleTxtBlkCurveDisplay(TextBlock txbBlk, ushort wWOutMaxVal, ushort wFactor1, ushort wFactor2, bool bl)
         {
             float fDenominator, fnumerator, fVal;
-            fDenominator = (float)wFactor2;
+            fDenominator = wFactor2;
             // The step is wFactor1 / wFactor2. Both 50/64 and 25/32 give 0.78125, so a raw value
             // of 64 reads 50.00.
-            fnumerator = (float)wFactor1 / fDenominator;
+            fnumerator = wFactor1 / fDenominator;
             fVal = (float)(fnumerator * wWOutMaxVal);
             if (bl)
             {

@@ -151,13 +151,13 @@ namespace FT8101Debugger
             value = m_sMotorParamCfg.m_sIpdAlignCfg.byAlignDuty;
             // The slider takes the raw byte, and HandleAlignDutyDisplay produces the shown text
             // from that same value.
-            slider_AlignDuty.Value = (double)value;
+            slider_AlignDuty.Value = value;
             HandleAlignDutyDisplay(value);
 
             value = m_sMotorParamCfg.m_sIpdAlignCfg.byAlignTime;
             // As with duty, the slider takes the raw byte and the text comes from
             // HandleAlignTimeDisplay.
-            slider_AlignTime.Value = (double)value;
+            slider_AlignTime.Value = value;
 
             HandleAlignTimeDisplay(value);
 
@@ -232,16 +232,16 @@ namespace FT8101Debugger
 
             this.textBolck_startDuty.Text = m_sMotorParamCfg.m_sHallParamCfg.byHallStartDuty.ToString();
             // The hall duty and hall time sliders also use the 0 to 31 range.
-            slider_duty.Minimum = (double)0;
-            slider_duty.Maximum = (double)31;
+            slider_duty.Minimum = 0;
+            slider_duty.Maximum = 31;
             this.textblock_hall_duty.Text = m_sMotorParamCfg.m_sHallParamCfg.byHaDu.ToString();
 
-            slider_time.Minimum = (double)0;
-            slider_time.Maximum = (double)31;
+            slider_time.Minimum = 0;
+            slider_time.Maximum = 31;
             this.textblock_hall_time.Text = m_sMotorParamCfg.m_sHallParamCfg.byHaTi.ToString();
 
-            slider_hall_align_speed.Maximum = (double)0;
-            slider_hall_align_speed.Maximum = (double)31;
+            slider_hall_align_speed.Maximum = 0;
+            slider_hall_align_speed.Maximum = 31;
             this.textblock_hall_align_speed.Text = m_sMotorParamCfg.m_sHallParamCfg.byHallAlignSpeed.ToString();
 
             // Three rows are added only when the grid does not already have 10 rows, so running
@@ -647,7 +647,7 @@ namespace FT8101Debugger
             HandleCurveCfgSpeedDisplay(mode);
             this.InitSliderTicks(this.slider_XMax, 0.0, 127.0, 1);
             this.InitSliderTicks(this.slider_XMax, 0.0, 127.0, 1);
-            this.slider_XMax.Value = (double)this.m_sMotorParamCfg.m_sTargetSpdCurve.byX_Max;
+            this.slider_XMax.Value = m_sMotorParamCfg.m_sTargetSpdCurve.byX_Max;
 
             rsrc = "Cfg_CurveCfgXON0";
             InitSliderTicks(this.slider_XON0, rsrc);

@@ -464,7 +464,7 @@ namespace FT8101Debugger
         {
             float val = (float)slider_HallLockSel.Value;
 
-            m_sMotorParamCfg.m_sHallParamCfg.fHallLockSel = (float)val;
+            m_sMotorParamCfg.m_sHallParamCfg.fHallLockSel = val;
 
             // The lock minimum speed text is refreshed only while its text box is disabled. An
             // enabled box keeps what the user typed.
@@ -478,7 +478,7 @@ namespace FT8101Debugger
 
             m_sMotorParamCfg.m_sHallParamCfg.byHallSwiMd = (byte)val;
 
-            textBlock_HallSwiMd.Text = m_clsDlgItemSet45.GetHallSwiStrByIdx((byte)m_sMotorParamCfg.m_sHallParamCfg.byHallSwiMd);
+            textBlock_HallSwiMd.Text = m_clsDlgItemSet45.GetHallSwiStrByIdx(m_sMotorParamCfg.m_sHallParamCfg.byHallSwiMd);
         }
 
         private void slider_HallLa0_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -636,7 +636,7 @@ namespace FT8101Debugger
             if (m_hallLaCurveDpl == null)
                 return;
 
-            Point pt = e.GetPosition(contentCtrl_HallLaCurve as IInputElement);
+            Point pt = e.GetPosition(contentCtrl_HallLaCurve);
 
             PointCollection ptList = m_hallLaCurveDpl.GetCurvePoints();
 
@@ -748,11 +748,11 @@ namespace FT8101Debugger
             if (radioBtn_45V.IsChecked == true)
                 fVolt = (float)4.5;
             else if (radioBtn_50V.IsChecked == true)
-                fVolt = (float)5;
+                fVolt = 5;
             else if (radioBtn_30V.IsChecked == true)
-                fVolt = (float)3;
+                fVolt = 3;
             else if (radioBtn_40V.IsChecked == true)
-                fVolt = (float)4;
+                fVolt = 4;
 
             // A zero threshold shows 0 instead of following the formula. Other values count one
             // step higher: at 5 V with byOvpThr = 31 the result is 5 * 32 / 32 * fRV = 5 * fRV.
@@ -785,11 +785,11 @@ namespace FT8101Debugger
             if (radioBtn_45V.IsChecked == true)
                 fVolt = (float)4.5;
             else if (radioBtn_50V.IsChecked == true)
-                fVolt = (float)5;
+                fVolt = 5;
             else if (radioBtn_30V.IsChecked == true)
-                fVolt = (float)3;
+                fVolt = 3;
             else if (radioBtn_40V.IsChecked == true)
-                fVolt = (float)4;
+                fVolt = 4;
 
             // Unlike the OVP text there is no +1 here. At 4.5 V with byUvpThr = 16 the result is
             // 4.5 * 16 / 32 * fRV = 2.25 * fRV.

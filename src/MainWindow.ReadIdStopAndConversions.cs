@@ -516,61 +516,61 @@ namespace FT8101Debugger
             bool bIsEnabled = wPowerTmp <= 2;
             if (bIsEnabled)
             {
-                m_byPowerSel = ((byte)0);
+                m_byPowerSel = 0;
                 System.Windows.MessageBox.Show("PowerExponent err");
                 return wRetVal;
             }
             bIsEnabled = wPowerTmp <= 4;
             if (bIsEnabled)
             {
-                wRetVal = ((ushort)2);
-                m_byPowerSel = ((byte)0);
+                wRetVal = 2;
+                m_byPowerSel = 0;
                 return wRetVal;
             }
             bIsEnabled = wPowerTmp <= 16;
             if (bIsEnabled)
             {
-                wRetVal = ((ushort)4);
-                m_byPowerSel = ((byte)1);
+                wRetVal = 4;
+                m_byPowerSel = 1;
                 return wRetVal;
             }
             bIsEnabled = wPowerTmp <= 64;
             if (bIsEnabled)
             {
-                wRetVal = ((ushort)16);
-                m_byPowerSel = ((byte)2);
+                wRetVal = 16;
+                m_byPowerSel = 2;
                 return wRetVal;
             }
             bIsEnabled = wPowerTmp <= 0x100;
             if (bIsEnabled)
             {
-                wRetVal = ((ushort)64);
-                m_byPowerSel = ((byte)3);
+                wRetVal = 64;
+                m_byPowerSel = 3;
                 return wRetVal;
             }
             bIsEnabled = wPowerTmp <= 0x400;
             if (bIsEnabled)
             {
-                wRetVal = ((ushort)256);
-                m_byPowerSel = ((byte)4);
+                wRetVal = 256;
+                m_byPowerSel = 4;
                 return wRetVal;
             }
             bIsEnabled = wPowerTmp <= 0x1000;
             if (bIsEnabled)
             {
-                wRetVal = ((ushort)1024);
-                m_byPowerSel = ((byte)5);
+                wRetVal = 1024;
+                m_byPowerSel = 5;
                 return wRetVal;
             }
             bIsEnabled = wPowerTmp <= 0x4000;
             if (bIsEnabled)
             {
-                wRetVal = ((ushort)4096);
-                m_byPowerSel = ((byte)6);
+                wRetVal = 4096;
+                m_byPowerSel = 6;
                 return wRetVal;
             }
-            wRetVal = ((ushort)16384);
-            m_byPowerSel = ((byte)7);
+            wRetVal = 16384;
+            m_byPowerSel = 7;
             return wRetVal;
         }
 
@@ -616,20 +616,20 @@ namespace FT8101Debugger
         /// </summary>
         private float GetAmpGain(byte byApmIndex)
         {
-            float fRetVal = (float)2;
+            float fRetVal = 2;
             switch (byApmIndex)
             {
                 case (byte)EN_CSA_AMP_VM_1_2V7_MAX_COEF.FANDAZHI2:
-                    fRetVal = (float)2;
+                    fRetVal = 2;
                     break;
                 case (byte)EN_CSA_AMP_VM_1_2V7_MAX_COEF.FANDAZHI4:
-                    fRetVal = (float)4;
+                    fRetVal = 4;
                     break;
                 case (byte)EN_CSA_AMP_VM_1_2V7_MAX_COEF.FANDAZHI6:
-                    fRetVal = (float)6;
+                    fRetVal = 6;
                     break;
                 case (byte)EN_CSA_AMP_VM_1_2V7_MAX_COEF.FANDAZHI8:
-                    fRetVal = (float)8;
+                    fRetVal = 8;
                     break;
             }
 
@@ -764,7 +764,7 @@ namespace FT8101Debugger
             // The full-scale current is the reference over gain over shunt. For example, 4.5 / 4 /
             // 0.1 gives 11.25.
             float fAdcTmp = ((float)fAdcRef / fCSAGain / fRSVal);
-            m_fMotorCurrentBase = (float)(fAdcTmp);
+            m_fMotorCurrentBase = fAdcTmp;
             #endregion
 
             #region MortorSpeedInfo
@@ -773,7 +773,7 @@ namespace FT8101Debugger
             // The division is done in float, so 60*100/4 gives 1500 and 60*100/7 gives 857.14. A
             // byJiDuiShu of 0 gives infinity.
             float fPoleVal = (float)((60f * wFreqTmp) / bySmape);
-            m_fMotorSpeedBase = (float)((fPoleVal));
+            m_fMotorSpeedBase = fPoleVal;
             #endregion
 
             return 0;
@@ -790,7 +790,7 @@ namespace FT8101Debugger
             fLeadAngleTmp = fLeadAngle;
             // Matching uses exact float equality against the table in the header. Every value not
             // listed, 19.8 included, gives 7.
-            if (fLeadAngleTmp == ((float)(0)))
+            if (fLeadAngleTmp == 0)
                 byVal = 0;
             else
                 if (fLeadAngleTmp == ((float)(2.82)))

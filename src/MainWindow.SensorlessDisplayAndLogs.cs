@@ -39,7 +39,7 @@ namespace FT8101Debugger
                 // Each control gets its fixed value before it is disabled and hidden. The hidden
                 // control still carries the setting this circuit needs, and the user cannot change
                 // it.
-                slider_DTSEL.Value = (int)1;
+                slider_DTSEL.Value = 1;
                 slider_DTSEL.IsEnabled = false;
                 slider_DTSEL.Visibility = System.Windows.Visibility.Hidden;
                 txtBlock_DTSEL.IsEnabled = false;
@@ -76,7 +76,7 @@ namespace FT8101Debugger
                 //RevReg0->RPD12
                 label54.Visibility = System.Windows.Visibility.Hidden;
                 label54.IsEnabled = false;
-                slider_RPD12.Value = (int)0;
+                slider_RPD12.Value = 0;
                 slider_RPD12.IsEnabled = false;
                 slider_RPD12.Visibility = System.Windows.Visibility.Hidden;
 
@@ -86,7 +86,7 @@ namespace FT8101Debugger
                 //RevReg0->RPD21
                 label56.Visibility = System.Windows.Visibility.Hidden;
                 label56.IsEnabled = false;
-                slider_RPD21.Value = (int)0;
+                slider_RPD21.Value = 0;
                 slider_RPD21.IsEnabled = false;
                 slider_RPD21.Visibility = System.Windows.Visibility.Hidden;
                 textBlock_RPD21.IsEnabled = false;
@@ -151,7 +151,7 @@ namespace FT8101Debugger
                 //RevReg2->XON0
                 label_XON0.IsEnabled = false;
                 label_XON0.Visibility = System.Windows.Visibility.Hidden;
-                slider_XON0.Value = (int)0;
+                slider_XON0.Value = 0;
                 slider_XON0.IsEnabled = false;
                 slider_XON0.Visibility = System.Windows.Visibility.Hidden;
 
@@ -734,7 +734,7 @@ namespace FT8101Debugger
                     b = false;
                 }
 
-                for (i = 0; i < (int)sPregParm.byRegisterNum; i++)
+                for (i = 0; i < sPregParm.byRegisterNum; i++)
                 {
                     dwAdd = sPregParm.adwRegAdd[i];
                     dwVal = sPregParm.adwRegVal[i];

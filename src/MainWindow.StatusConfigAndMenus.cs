@@ -64,12 +64,12 @@ namespace FT8101Debugger
             // duty byte and overwrites fStartCurrent.
             if (radioBtn_HallStaOpDis.IsChecked == false)
             {
-                byte byStartDuty = (byte)(m_sMotorParamCfg.m_sHallParamCfg.byHallStartDuty);
+                byte byStartDuty = m_sMotorParamCfg.m_sHallParamCfg.byHallStartDuty;
                 uint dwQfmtDgree = (uint)byStartDuty << 9;
                 // Example: byHallStartDuty 16 gives 16 << 9 = 8192, and 8192 / 32768 = 0.25. With
                 // a 5 V reference, 0.1 ohm and gain 10 the start current is 0.25 * 5 / (0.1 * 10)
                 // = 1.25 A.
-                float fDutyOfDCycle = (float)(dwQfmtDgree) / (float)32768;
+                float fDutyOfDCycle = dwQfmtDgree / (float)32768;
                 byte byRefSel = m_sMotorParamCfg.m_sExtendCfg.byVRefSel;
                 float fVref = GetAdcRefVoltage(byRefSel);
                 float fSetCurrent = m_sMotorParamCfg.m_sStartCfg.fStartCurrent;

@@ -177,7 +177,7 @@ namespace FT8101Debugger
                 // 0x80..0x36B, so the file CRC in label_SrcCrc stays valid.
                 ushort wReadAdd = 0x006e;
                 ushort wReadLen = 0;
-                ushort wFlashOffset = (ushort)896;
+                ushort wFlashOffset = 896;
 
 
                 preRegCfg.adwRegAdd[0] = 0;

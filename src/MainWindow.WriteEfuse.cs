@@ -45,7 +45,7 @@ namespace FT8101Debugger
 
             bRet = byTemp == 0; if (bRet) return;
 
-            bRet = m_byIsLoadDefault == (byte)1;
+            bRet = m_byIsLoadDefault == 1;
             if (bRet) textBox_CaiYandDianZu.Text = m_sMotorParamCfg.m_sMotorParamHwCfg.fCaiYangDDianZu.ToString();
             else textBox_CaiYandDianZu.Text = (string)this.FindResource("TextBox_CaiYandDianZu");
         }
@@ -78,7 +78,7 @@ namespace FT8101Debugger
             bRet = byTemp == 0;
             if (!bRet)
             {
-                bRet = m_byIsLoadDefault == (byte)1;
+                bRet = m_byIsLoadDefault == 1;
                 if (bRet) textBox_RV.Text = m_sMotorParamCfg.m_sMotorParamHwCfg.fRV.ToString();
                 else textBox_RV.Text = (string)this.FindResource("TextBox_RV");
             }
@@ -264,7 +264,7 @@ namespace FT8101Debugger
             // values is 375.
             sPreReg.adwRegAdd = new uint[384];
             sPreReg.adwRegVal = new uint[384];
-            this.sPreReg.byRegisterNum = (byte)(29 + 5);
+            this.sPreReg.byRegisterNum = 29 + 5;
             for (iTmp1C4 = 0; iTmp1C4 < this.sPreReg.byRegisterNum; iTmp1C4++)
             {
                 sPreReg.adwRegAdd[iTmp1C4] = 0;
@@ -351,7 +351,7 @@ namespace FT8101Debugger
                 bRet2 = DllDebuggerAPI.DLL_GPLB32SetOptType(byIntf, byBank);
                 sPreReg.byRegisterNum = 1;
                 sPreReg.adwRegAdd[0] = 0xf4;
-                sPreReg.adwRegVal[0] = (uint)byInterfaceByte;
+                sPreReg.adwRegVal[0] = byInterfaceByte;
                 iErrCode = DllDebuggerAPI.DLL_FT8215CmdPassThrough(1, ref sPreReg);
             }
             //Chip Erase
@@ -378,7 +378,7 @@ namespace FT8101Debugger
                 byBank = 2;byIntf = 1;bRet2 = DllDebuggerAPI.DLL_GPLB32SetOptType(byIntf, byBank);
                 sPreReg.byRegisterNum = 1;
                 sPreReg.adwRegAdd[0] = 0xf4;
-                sPreReg.adwRegVal[0] = (uint)byInterfaceByte;
+                sPreReg.adwRegVal[0] = byInterfaceByte;
                 iErrCode = DllDebuggerAPI.DLL_FT8215CmdPassThrough(1, ref sPreReg);
             }
 
@@ -424,8 +424,8 @@ namespace FT8101Debugger
             // Cflash takes buffer[128..501] and cfglash takes buffer[502..875]. Together with
             // bkflash at 0..109 and its copy at 896..1005, the four regions never overlap.
             ushort wCflashLen = 374;
-            sPreReg.adwRegAdd[0] = (uint)wLeng;
-            sPreReg.adwRegVal[0] = (uint)wCflashLen;
+            sPreReg.adwRegAdd[0] = wLeng;
+            sPreReg.adwRegVal[0] = wCflashLen;
             bRet = this.m_byWriteBufSrcMode == 0x01;
             if (bRet)
             {
@@ -450,7 +450,7 @@ namespace FT8101Debugger
             }
             //Write Cfglash, statement the real_start[in cfglash] and real_size[in cfglash]
             sPreReg.adwRegAdd[0] = (uint)wLeng + (uint)wCflashLen;
-            sPreReg.adwRegVal[0] = (uint)wCflashLen;
+            sPreReg.adwRegVal[0] = wCflashLen;
             bRet = this.m_byWriteBufSrcMode == 0x01;
             if (bRet)
             {
@@ -482,11 +482,11 @@ namespace FT8101Debugger
             {
                 sPreRReg.byRegisterNum = 29 + 29;
                 bRet = this.m_byWriteBufSrcMode == 0x01;
-                if (bRet) Bit2Byte((ushort)sPreRReg.byRegisterNum, m_byWEfuseBitArr);
+                if (bRet) Bit2Byte(sPreRReg.byRegisterNum, m_byWEfuseBitArr);
                 else
                 {
                     bRet = this.m_byWriteBufSrcMode == 0x02;
-                    if (bRet) Bit2Byte((ushort)sPreRReg.byRegisterNum, m_byREfuseBitArr);
+                    if (bRet) Bit2Byte(sPreRReg.byRegisterNum, m_byREfuseBitArr);
                 }
                 LogWriteEfuseToTxt();
             }
