@@ -490,7 +490,7 @@ namespace FT8101Debugger
         private void bw_DoWork(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker worker = sender as BackgroundWorker;
-            e.Result = ComputeFibonacci(worker, e);
+            e.Result = PollDeviceStatus(worker, e);
         }
 
         private void btnStartBw_Click(object sender, RoutedEventArgs e)

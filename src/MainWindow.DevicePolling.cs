@@ -193,9 +193,8 @@ namespace FT8101Debugger
                 }
 
         }
-        private int ComputeFibonacci(object sender, DoWorkEventArgs e)
+        private int PollDeviceStatus(object sender, DoWorkEventArgs e)
         {
-            int counter = (int)e.Argument;
             int ret = 0;
             m_byFaultCnt = 0;
             DllDebuggerAPI.S_ByteArrayDef sByteArr = new DllDebuggerAPI.S_ByteArrayDef();
@@ -211,8 +210,8 @@ namespace FT8101Debugger
                 return ret;
             }
             DllDebuggerAPI.S_PreReg sStatRead = new DllDebuggerAPI.S_PreReg();
-            sStatRead.adwRegAdd = new UInt32[32*12];
-            sStatRead.adwRegVal = new UInt32[32*12];
+            sStatRead.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sStatRead.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             ClearStatusReg();
             int ck = 0;
             // Ends on cancellation (-1) or a failed read (1). An exception ends the worker too, and
@@ -260,7 +259,7 @@ namespace FT8101Debugger
                             if (0 != ret)
                             {
                                 RestoreReadThread();
-                                if (m_isExitMsgBoxAuto) MessageBoxTimeoutA(IntPtr.Zero, "usb communication fail.", "", 0, 0, AUTO_EXIT_MSG_BOX_TIME);
+                                if (m_isExitMsgBoxAuto) MessageBoxTimeoutA(IntPtr.Zero, "usb communication fail.", "", MB_OK, 0, AUTO_EXIT_MSG_BOX_TIME);
                                 else System.Windows.MessageBox.Show("usb communication fail.");
                                 ret = 1;
                                 break;
@@ -274,7 +273,7 @@ namespace FT8101Debugger
                             {
                                 RestoreReadThread();
                                 OutputDebugString("While--ret!=0--2\r\n");
-                                if (m_isExitMsgBoxAuto) MessageBoxTimeoutA(IntPtr.Zero, "usb communication fail.", "", 0, 0, AUTO_EXIT_MSG_BOX_TIME);
+                                if (m_isExitMsgBoxAuto) MessageBoxTimeoutA(IntPtr.Zero, "usb communication fail.", "", MB_OK, 0, AUTO_EXIT_MSG_BOX_TIME);
                                 else System.Windows.MessageBox.Show("usb communication fail.");
                                 ret = 1;
                                 break;
@@ -286,7 +285,7 @@ namespace FT8101Debugger
                                     ret = ScanI2CAddrDevID();
                                     if (0 != ret)
                                     {
-                                        if (m_isExitMsgBoxAuto) MessageBoxTimeoutA(IntPtr.Zero, "usb communication fail.", "", 0, 0, AUTO_EXIT_MSG_BOX_TIME);
+                                        if (m_isExitMsgBoxAuto) MessageBoxTimeoutA(IntPtr.Zero, "usb communication fail.", "", MB_OK, 0, AUTO_EXIT_MSG_BOX_TIME);
                                         else System.Windows.MessageBox.Show("usb communication fail.");
                                         ret = 1;
                                         break;
@@ -556,8 +555,8 @@ namespace FT8101Debugger
         {
             int ret = 0;
             DllDebuggerAPI.S_PreReg sStatWrite = new DllDebuggerAPI.S_PreReg();
-            sStatWrite.adwRegAdd = new UInt32[32*12];
-            sStatWrite.adwRegVal = new UInt32[32*12];
+            sStatWrite.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sStatWrite.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             sStatWrite.byRegisterNum = 1;
             string hexSlvID = textBox_SlvID.Text;
             // Convert.ToByte with base 16 throws FormatException for non-hex text and
@@ -586,8 +585,8 @@ namespace FT8101Debugger
         {
             int ret = 0;
             DllDebuggerAPI.S_PreReg sStatWrite = new DllDebuggerAPI.S_PreReg();
-            sStatWrite.adwRegAdd = new UInt32[32*12];
-            sStatWrite.adwRegVal = new UInt32[32*12];
+            sStatWrite.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sStatWrite.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             sStatWrite.byRegisterNum = 2;
             // The new address goes to register 54 and the value 5 to register 55 in the same
             // pass-through.
@@ -625,8 +624,8 @@ namespace FT8101Debugger
             int ret = 0;
             m_byCommunicationStatus = 0;
             DllDebuggerAPI.S_PreReg sStatWrite = new DllDebuggerAPI.S_PreReg();
-            sStatWrite.adwRegAdd = new UInt32[32*12];
-            sStatWrite.adwRegVal = new UInt32[32*12];
+            sStatWrite.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sStatWrite.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             sStatWrite.byRegisterNum = 2;
             Byte byMotor = 4;
             Byte byWriteRead = 5;//write
@@ -679,8 +678,8 @@ namespace FT8101Debugger
             int ret = 0;
             DllDebuggerAPI.S_PreReg sStatWrite = new DllDebuggerAPI.S_PreReg();
             sStatWrite.byRegisterNum = 2;
-            sStatWrite.adwRegAdd = new UInt32[32*12];
-            sStatWrite.adwRegVal = new UInt32[32*12];
+            sStatWrite.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sStatWrite.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             Byte byMotor = byVal;
             Byte byWriteRead = 5;//write
             bool brt = DllDebuggerAPI.DLL_GPLB32SetOptType(byMotor, byWriteRead);
@@ -711,8 +710,8 @@ namespace FT8101Debugger
             isConnented = false;
             DllDebuggerAPI.S_PreReg sStatWrite = new DllDebuggerAPI.S_PreReg();
             sStatWrite.byRegisterNum = 2;
-            sStatWrite.adwRegAdd = new UInt32[32*12];
-            sStatWrite.adwRegVal = new UInt32[32*12];
+            sStatWrite.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sStatWrite.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             Byte byMotor = 4;
             Byte byWriteRead = 5;//write
             bool brt = DllDebuggerAPI.DLL_GPLB32SetOptType(byMotor, byWriteRead);
@@ -759,8 +758,8 @@ namespace FT8101Debugger
 
             DllDebuggerAPI.S_PreReg sStatWrite = new DllDebuggerAPI.S_PreReg();
             sStatWrite.byRegisterNum = 1;
-            sStatWrite.adwRegAdd = new UInt32[32*12];
-            sStatWrite.adwRegVal = new UInt32[32*12];
+            sStatWrite.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sStatWrite.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             Byte byMotor = 5;
             Byte byWriteRead = 5;
             bool brt = DllDebuggerAPI.DLL_GPLB32SetOptType(byMotor, byWriteRead);

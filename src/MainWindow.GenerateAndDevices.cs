@@ -79,7 +79,7 @@ namespace FT8101Debugger
             }
 
             ushort wCrc16Value = 0x0;
-            ushort wCrcInitValue = 0xFFFF;
+            ushort wCrcInitValue = CRC_SEED;
             // The CRC spans 66 bytes while only 54 are filled. Bytes 54-65 were zeroed above and
             // enter the CRC as zeros, so changing the count or dropping the zeroing changes the
             // stored CRC.
@@ -224,7 +224,7 @@ namespace FT8101Debugger
             arryAdd[0xfd] = 75;
             ushort i32CrcValue = 0;
             // The CRC covers block bytes 0-253 and is stored low byte at 0xFE, high byte at 0xFF.
-            i32CrcValue = crc16(arryAdd, 0, 254, 0xffff);
+            i32CrcValue = crc16(arryAdd, 0, 254, CRC_SEED);
             arryAdd[0xfe] = (byte)(i32CrcValue & 0xff);
             arryAdd[0xff] = (byte)((i32CrcValue & 0xff00) >> 8);
 
@@ -596,7 +596,7 @@ namespace FT8101Debugger
                     i32Flag = 0;
                     switch (event_)
                     {
-                        case 0x8000:  // 设备接入
+                        case DBT_DEVICEARRIVAL:  // 设备接入
                             DriveInfo[] dirs = DriveInfo.GetDrives();
                             foreach (DriveInfo dir in dirs)
                             {
@@ -608,7 +608,7 @@ namespace FT8101Debugger
                             }
                             break;
 
-                        case 0x8004: // 设备移除
+                        case DBT_DEVICEREMOVECOMPLETE: // 设备移除
                             i32Flag = 0x2;                                  //设备拔出标识
                             break;
                     }

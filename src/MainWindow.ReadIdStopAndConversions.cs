@@ -46,8 +46,8 @@ namespace FT8101Debugger
                 SurspendReadThread();
 
                 sPreRegTmp = new DllDebuggerAPI.S_PreReg();
-                sPreRegTmp.adwRegAdd = new uint[384];
-                sPreRegTmp.adwRegVal = new uint[384];
+                sPreRegTmp.adwRegAdd = new uint[DllDebuggerAPI.MAX_REG_NUM];
+                sPreRegTmp.adwRegVal = new uint[DllDebuggerAPI.MAX_REG_NUM];
 
                 byMaxGroupDef = 2;
                 byClkHzDef = 49;
@@ -290,8 +290,8 @@ namespace FT8101Debugger
             if (bIsEnabled)
             {
                 sPreRegTmp = new DllDebuggerAPI.S_PreReg();
-                sPreRegTmp.adwRegAdd = new uint[384];
-                sPreRegTmp.adwRegVal = new uint[384];
+                sPreRegTmp.adwRegAdd = new uint[DllDebuggerAPI.MAX_REG_NUM];
+                sPreRegTmp.adwRegVal = new uint[DllDebuggerAPI.MAX_REG_NUM];
 
 
                 // Both registers 0x02 and 0x03 are zeroed in one transfer, which is why

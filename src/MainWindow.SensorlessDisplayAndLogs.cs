@@ -506,8 +506,8 @@ namespace FT8101Debugger
             DllDebuggerAPI.S_PreReg sArrayReg;
             sArrayReg = new DllDebuggerAPI.S_PreReg();
 
-            sArrayReg.adwRegAdd = new UInt32[384];
-            sArrayReg.adwRegVal = new UInt32[384];
+            sArrayReg.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sArrayReg.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
 
             //write register configuration to log File;
 
@@ -541,8 +541,8 @@ namespace FT8101Debugger
             DllDebuggerAPI.S_PreReg sArrayReg;
             sArrayReg = new DllDebuggerAPI.S_PreReg();
 
-            sArrayReg.adwRegAdd = new UInt32[384];
-            sArrayReg.adwRegVal = new UInt32[384];
+            sArrayReg.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sArrayReg.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
 
             //write register configuration to log File;
 
@@ -578,8 +578,8 @@ namespace FT8101Debugger
             DllDebuggerAPI.S_PreReg sArrayReg;
             sArrayReg = new DllDebuggerAPI.S_PreReg();
 
-            sArrayReg.adwRegAdd = new UInt32[384];
-            sArrayReg.adwRegVal = new UInt32[384];
+            sArrayReg.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sArrayReg.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
 
 
             //write register configuration to log File;
@@ -612,8 +612,8 @@ namespace FT8101Debugger
             DllDebuggerAPI.S_PreReg sArrayReg;
             sArrayReg = new DllDebuggerAPI.S_PreReg();
 
-            sArrayReg.adwRegAdd = new UInt32[384];
-            sArrayReg.adwRegVal = new UInt32[384];
+            sArrayReg.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            sArrayReg.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
 
 
             //write register configuration to log File;

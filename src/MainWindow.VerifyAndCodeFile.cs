@@ -141,8 +141,8 @@ namespace FT8101Debugger
             int uResult = 0;
 
             DllDebuggerAPI.S_PreReg preRegCfg = new DllDebuggerAPI.S_PreReg();
-            preRegCfg.adwRegAdd = new UInt32[384];
-            preRegCfg.adwRegVal = new UInt32[384];
+            preRegCfg.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            preRegCfg.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             //这里定义一个超过实际的值，是为了避免自定义下列配置空间过小的问题。
             sPreReg.byRegisterNum = 50;
             for (i = 0; i < sPreReg.byRegisterNum; i++)
@@ -294,8 +294,8 @@ namespace FT8101Debugger
 
 
             DllDebuggerAPI.S_PreReg preRegCfg = new DllDebuggerAPI.S_PreReg();
-            preRegCfg.adwRegAdd = new UInt32[384];
-            preRegCfg.adwRegVal = new UInt32[384];
+            preRegCfg.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
+            preRegCfg.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             preRegCfg.byRegisterNum = 68;
             for (i = 0; i < preRegCfg.byRegisterNum; i++)
             {
@@ -305,19 +305,19 @@ namespace FT8101Debugger
 
             // Bytes no read fills stay zero: 0x6E..0x7F, 0x36C..0x37F and 0x3EE..0x4FF.
             // LogEfuse2Bin saves this buffer, so those zeros end up in the file.
-            for (i = 0; i < 1280; i++)
+            for (i = 0; i < DllDebuggerAPI.MAX_EFUSE_NUM; i++)
             {
                 m_byAdminREfuseBitArr[i] = 0;
             }
 
             int nLayoutIndex, bufIndex, dtdIndex;
-            ushort wCalcBse, wVaStartAddr, wTuneCfgAddr, nValueLen, nCalcLen, wTmpBitOffset;
+            ushort wCalcBse, wCrcInitValue, wTuneCfgAddr, nValueLen, nCalcLen, wTmpBitOffset;
             bool bResult;
             byte byMtpType, byMtpTypeMode;
             string strTmp;
 
             wCalcBse = 0x80;
-            wVaStartAddr = 0xFFFF;
+            wCrcInitValue = CRC_SEED;
             wTuneCfgAddr = 0x380;
             wTmpBitOffset = 0x0;
 
@@ -483,7 +483,7 @@ namespace FT8101Debugger
             // Same base 0x80, length 0x2EC and initial 0xFFFF as in DoOpenOperation; CompreCrcVal
             // only means something while both sides use identical parameters. The CRC covers bytes
             // 0x80..0x36B, so the blocks at 0 and 0x380 never take part.
-            m_wTgtSrcVal = crc16(m_byAdminREfuseBitArr, wCalcBse, nCalcLen, wVaStartAddr); 
+            m_wTgtSrcVal = crc16(m_byAdminREfuseBitArr, wCalcBse, nCalcLen, wCrcInitValue); 
 
             return nReturn;
         }
@@ -587,10 +587,10 @@ namespace FT8101Debugger
                 {
                     UInt16 wBase = 0x0080;
                     UInt16 wLength = 0x02ec;
-                    UInt16 wHit = 0xFFFF;
+                    UInt16 wCrcInitValue = CRC_SEED;
                     // Must use the CRC parameters of HandleVerifyFlow, whose result the verify
                     // compares with this one.
-                    wVa = crc16(m_byREfuseBitArr, wBase, wLength, wHit);
+                    wVa = crc16(m_byREfuseBitArr, wBase, wLength, wCrcInitValue);
 
                     int nAddr = wBase;
                     // The buffer holds one bit per byte (see ConvertRegByte2MtpBitBuf); bytes
@@ -685,7 +685,7 @@ namespace FT8101Debugger
 
             UInt16 initial = u16shift;
             UInt16 data = 0;
-            UInt16 polynomial = 0x1021;//0x1021
+            UInt16 polynomial = POLY16;
 
             int byIndex = wStartAddr;
 
