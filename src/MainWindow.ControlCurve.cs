@@ -35,7 +35,6 @@ namespace FT8101Debugger
             UInt16 wMinV = 360;
             byte wDeltaV = 1;
             float fStopSminDutyHyster = 12f;
-            byte byDCStepBeFilter = 1;
 
             // With the fixed values above this is 360 + 1440 = 1800.
             UInt16 wMaxTchange = (UInt16)(wMinV + wMinVTChange);

@@ -82,7 +82,6 @@ namespace FT8101Debugger
                 return nRes;
 
             //Initializeate UI element
-            bool bRecoverThread = true;
             statusBar1.Items.Clear();
             TextBlock tbDevice = new TextBlock();//First added
             tbDevice.Text = "Device:";
@@ -603,7 +602,6 @@ namespace FT8101Debugger
             spdCtrlVal = m_sMotorParamCfg.m_sUserStatusInfoCfg.bySpdCtrl;
 
             DateTime temp_now = DateTime.Now;
-            int TotalCount = 0;
             string curTime = temp_now.ToString("yyyy_MM_dd_HH_mm_ss");
             // The file name has one-second resolution, so two runs started in the same second get
             // the same path.
@@ -659,20 +657,16 @@ namespace FT8101Debugger
             OnTimer.Interval = TimeSpan.FromSeconds(byStartDuration);
             OffTimer.Interval = TimeSpan.FromSeconds(byStopDuration);
 
-            int TheOnOffRound = 0;
             int iRes = 0;
             // The first on cycle runs at the start duty through the normal debug download.
             m_sMotorParamCfg.m_sUserStatusInfoCfg.bySpdCtrl = m_sMotorParamCfg.m_sOnOffTestCfg.byStartDuty;
             iRes = ExecuteDebugOperation();
 
-            bool bCheckEn = true;
             if (checkBox_SimulateComm.IsChecked == true)
             {
                 LogWriteDataToTxt();
             }
 
-            byte byRpmAt100PluseWidth = 0;
-            byte byRpmAt255PluseWidth = 0;
             OutputDebugString("begin onoff test..\r\n");
             m_bFinishedTest = false;
             m_bCanceled = false;
@@ -763,13 +757,6 @@ namespace FT8101Debugger
         /// </summary>
         private int HandleJiDuiShuShow()
         {
-            uint nRes = 0;
-            bool bEditEnable = false;
-            if (m_byIsLoadDefault == (byte)E_YES_NO.eYES) 
-                bEditEnable = false;
-            else
-                bEditEnable = true;
-
             byte byJiDuiShu = Byte.Parse(textBox_JiDuiShu.Text);
             m_sMotorParamCfg.m_sMotorParamHwCfg.byJiDuiShu = byJiDuiShu;
 

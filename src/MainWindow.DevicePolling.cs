@@ -472,8 +472,6 @@ namespace FT8101Debugger
             }
             else
             {
-                int successCnt = 0, failCnt = 0;
-                String remarks = "";
                 String result = String.Format("Result = {0}", e.Result);
                 // Result is read only in this branch because RunWorkerCompletedEventArgs.Result
                 // throws when Error is set or the work was cancelled. A result of 0 counts as a

@@ -20,8 +20,6 @@ namespace FT8101Debugger
         private void btn_ReadID_Click(object sender, RoutedEventArgs e)
         {
             int iRtnVal = 0;
-            int iDevIndex = 0;
-            int j = 0;
             DllDebuggerAPI.S_PreReg sPreRegTmp = new DllDebuggerAPI.S_PreReg();
             byte byMaxGroupDef = 2;
             byte byClkHzDef = 49;
@@ -592,7 +590,7 @@ namespace FT8101Debugger
         /// </summary>
         private float GetAdcRefVoltage(byte byAdcIndex)
         {
-            float fRetVal = (float)4.5f;
+            float fRetVal = 4.5f;
             switch (byAdcIndex)
             {
                 case (byte)ADC_REF_VOLTAGE_SEL.ADCREF_45V:
@@ -903,25 +901,25 @@ namespace FT8101Debugger
             byte byVal = 0;
             fValTmp = fDtVal;
             // Matching uses exact float equality. Every value not listed gives 7.
-            if (fValTmp == ((float)(0.5f)))
+            if (fValTmp == 0.5f)
                 byVal = 0;
             else
-                if (fValTmp == ((float)(0.83f)))
+                if (fValTmp == 0.83f)
                 byVal = 1;
             else
-                    if (fValTmp == ((float)(1.0f)))
+                    if (fValTmp == 1.0f)
                 byVal = 2;
             else
-                        if (fValTmp == ((float)(1.33f)))
+                        if (fValTmp == 1.33f)
                 byVal = 3;
             else
-                            if (fValTmp == ((float)(1.5f)))
+                            if (fValTmp == 1.5f)
                 byVal = 4;
             else
-                                if (fValTmp == ((float)(2.0f)))
+                                if (fValTmp == 2.0f)
                 byVal = 5;
             else
-                                    if (fValTmp == ((float)(2.33f)))
+                                    if (fValTmp == 2.33f)
                 byVal = 6;
             else
                 byVal = 7;

@@ -871,8 +871,6 @@ namespace FT8101Debugger
         }
         private void MenuLoadDefaultCfg_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            bool ret = true;
-
             // Cancel leaves the current parameters untouched.
             if (System.Windows.MessageBox.Show("Loading Default Params!", "Warning", MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.Cancel)
             {
@@ -944,7 +942,6 @@ namespace FT8101Debugger
 
         private void MenuSave_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            int nRet = 0;
             int conFlag = 0;
             var saveConfig = new SaveFileDialog
             {

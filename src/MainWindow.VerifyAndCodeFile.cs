@@ -27,7 +27,6 @@ namespace FT8101Debugger
         private void btn_Verify_Click(object sender, RoutedEventArgs e)
         {
             int i = 0;
-            int j = 0;
             bool isEnable;
             // A connection is taken to mean btn_ReadID is enabled and an I2C address is entered.
             if (btn_ReadID.IsEnabled && textBox_SetI2CAddr.Text.Length != 0)
@@ -138,8 +137,6 @@ namespace FT8101Debugger
 
             //读efuse
 
-            int uResult = 0;
-
             DllDebuggerAPI.S_PreReg preRegCfg = new DllDebuggerAPI.S_PreReg();
             preRegCfg.adwRegAdd = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
             preRegCfg.adwRegVal = new UInt32[DllDebuggerAPI.MAX_REG_NUM];
@@ -176,7 +173,6 @@ namespace FT8101Debugger
                 // e.g. byte 109 goes to 109 and 1005. Both copies fall outside the CRC range
                 // 0x80..0x36B, so the file CRC in label_SrcCrc stays valid.
                 ushort wReadAdd = 0x006e;
-                ushort wReadLen = 0;
                 ushort wFlashOffset = 896;
 
 
@@ -310,7 +306,7 @@ namespace FT8101Debugger
                 m_byAdminREfuseBitArr[i] = 0;
             }
 
-            int nLayoutIndex, bufIndex, dtdIndex;
+            int bufIndex;
             ushort wCalcBse, wCrcInitValue, wTuneCfgAddr, nValueLen, nCalcLen, wTmpBitOffset;
             bool bResult;
             byte byMtpType, byMtpTypeMode;
@@ -321,7 +317,6 @@ namespace FT8101Debugger
             wTuneCfgAddr = 0x380;
             wTmpBitOffset = 0x0;
 
-            nLayoutIndex = 0;
             nReturn = 0;
 
             //fast read bits in flash
@@ -543,8 +538,6 @@ namespace FT8101Debugger
 
         private void btn_Open_Click(object sender, RoutedEventArgs e)
         {
-            int i = 0;
-
             OpenFileDialog fileDialog = new OpenFileDialog();
             fileDialog.InitialDirectory = Environment.CurrentDirectory + "\\UserConfigFile";
             fileDialog.Filter = "Bin files(*.Bin,*.bin)|*.Bin;*bin|All files (*.*)|*.*";
@@ -810,11 +803,6 @@ namespace FT8101Debugger
 
             m_sMotorParamCfg.m_sUserStatusInfoCfg.UID1 = byTmpVal;//0xa
 
-            int nRegLen = 0;
-            int nladwRegCfg = 0;
-            nRegLen = 0x20;
-
-
             return nResult;
 
 
@@ -855,9 +843,7 @@ namespace FT8101Debugger
 
         private int ConvertRegByte2MtpBitBuf(byte byByteNum, DllDebuggerAPI.S_PreReg psPreReg)
         {
-            int nReturn = 0;
             int nStartBit;
-            int nBitIndex = 0;
 
             byte byBitStartPos = 128;
 
